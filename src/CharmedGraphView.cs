@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CharmedGraphView : GraphView
+{
+    public Font NumbersFont;
+
+    private Transform _numbersParent;
+
+    private int _scenarioIndex = 0;
+    private int _scenarioTotalSteps;
+    private Dictionary<int, List<int>> _vertexNumbers = new Dictionary<int, List<int>>();
+
+    /// <summary>
+    /// Builds, for each vertex, the 1-based step numbers at which a random scenario visits it. A
+    /// vertex visited at steps 1 and 4 gets [1, 4]. Every scenario entry must be a key of
+    /// _vertices.
+    /// </summary>
+    protected void GenerateVertexNumbers()
+    {
+        List<int> scenario = EulerGraph.RandomScenario(EulerGraph.GenerateEdges(_graph.GetEdges()));
+
+        _vertexNumbers = new Dictionary<int, List<int>>();
+        foreach (int i in _vertices.Keys)
+        {
+            _vertexNumbers.Add(i, new List<int>());
+        }
+
+        _scenarioTotalSteps = scenario.Count;
+        for (int i = 0; i < _scenarioTotalSteps; i++)
+        {
+            _vertexNumbers[scenario[i]].Add(i + 1);
+        }
+    }
+
+    protected override void CreateAllObjects()
+    {
+        base.CreateAllObjects();
+
+        GameObject numberParentObject = new GameObject("Numbers");
+        _numbersParent = numberParentObject.transform;
+        _numbersParent.parent = _transform;
+        _numbersParent.position = Vector3.zero;
+    }
+
+    protected override void CreateGraph()
+    {
+        base.CreateGraph();
+        // Progress starts at 1 and the task counts as done when it reaches the scenario length;
+        // each placed line adds one.
+        _scenarioIndex = 1;
+        GenerateVertexNumbers();
+        ShowStartingNumbers();
+    }
+
+    public override void DestroyCurrentGraph()
+    {
+        base.DestroyCurrentGraph();
+        if (_numbersParent != null)
+        {
+            Destroy(_numbersParent.gameObject);
+            _vertexNumbers.Clear();
+        }
+    }
+
+    protected override bool IsStartingVertex(VertexView v)
+    {
+        return false;
+    }
+
+    protected override bool IsNextVertex(VertexView v)
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// For the first vertex of a touch, this consumes its next step number. Otherwise it only
+    /// checks that numbers remain.
+    /// </summary>
+    protected override bool IsVertexStillUsed(int vertexID, bool isFirst)
+    {
+        if (isFirst && _vertexNumbers[vertexID].Count > 0)
+        {
+            _vertexNumbers[vertexID].RemoveAt(0);
+            return true;
+        }
+
+        if (!isFirst && _vertexNumbers[vertexID].Count > 0)
+        {
+            return true;
+        }
+
+        return false;
+    }
+
+    protected override bool IsTaskFulfilled()
+    {
+        return _scenarioIndex == _scenarioTotalSteps;
+    }
+
+    protected override void OnPlacingLine(VertexView v1, VertexView v2)
+    {
+        _scenarioIndex++;
+    }
+
+    /// <summary>
+    /// Ending a touch discards progress and draws a fresh random scenario.
+    /// </summary>
+    protected override void OnTouchStateEnd()
+    {
+        GenerateVertexNumbers();
+        _scenarioIndex = 1;
+        ShowStartingNumbers();
+    }
+
+    /// <summary>
+    /// Drops the first pending step number from every vertex.
+    /// </summary>
+    protected void ShowStartingNumbers()
+    {
+        foreach (int i in _vertexNumbers.Keys)
+        {
+            _vertexNumbers[i].RemoveAt(0);
+        }
+    }
+
+}
