@@ -582,7 +582,7 @@ public class GameController : Singleton<GameController>
 		// A locked neighbour blocks the swipe. The one exception is moving from the second-to-last
 		// level when the boss level is open.
 		swiped = swiped && 
-			(nearerLevelState != MenuElementState.Locked || 
+			(nearerLevelState != MenuElementState.Disabled || 
 			 MenuData.Instance.IsBossLevelAvaliable() && CurrentLevelNumber.Instance.levelID == CurrentLevelNumber.Instance.countOfLevels - 1);
 
 		if(!swiped)

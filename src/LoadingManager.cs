@@ -2,13 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Holoville.HOTween;
 
-public enum LoadingMode
-{
-    Simple,
-    Monster,
-    Congrat,
-}
-
 /// <summary>
 /// Shows a loading label over dimmed screen content and hides or removes the registered children,
 /// then restores them in Hide. Each mode has its own label object, created lazily on first use and

@@ -386,13 +386,13 @@ public class TransitionController : Singleton<TransitionController>
     /// </summary>
     public void LoadStartResources()
     {
-        TPSpritePool.Instance.LoadAtlas("Common/common_info", isCommonResource: true);
-        TPSpritePool.Instance.LoadAtlas("Common/gradient_info", isCommonResource: false);
+        TPSpritePool.Instance.LoadAtlas("Common/common_info", multipack: true);
+        TPSpritePool.Instance.LoadAtlas("Common/gradient_info", multipack: false);
 
-        TPSpritePool.Instance.LoadAtlas("Comics/comics_info", isCommonResource: true);
-        TPSpritePool.Instance.LoadAtlas("Splash/splash_info", isCommonResource: false);
-		TPSpritePool.Instance.LoadAtlas("Background/background_info", isCommonResource: true);
-        TPSpritePool.Instance.LoadAtlas("MainScene/menu_info", isCommonResource: true);
+        TPSpritePool.Instance.LoadAtlas("Comics/comics_info", multipack: true);
+        TPSpritePool.Instance.LoadAtlas("Splash/splash_info", multipack: false);
+		TPSpritePool.Instance.LoadAtlas("Background/background_info", multipack: true);
+        TPSpritePool.Instance.LoadAtlas("MainScene/menu_info", multipack: true);
 	}
 	
 	public void UnloadStartResources()
@@ -402,14 +402,14 @@ public class TransitionController : Singleton<TransitionController>
         _isSplashShowed = true;
         if (TPSpritePool.Instance != null)
         {
-            TPSpritePool.Instance.UnloadAtlas("Comics/comics_info", isCommonResource: true);
-            TPSpritePool.Instance.UnloadAtlas("Splash/splash_info", isCommonResource: false);
+            TPSpritePool.Instance.UnloadAtlas("Comics/comics_info", multipack: true);
+            TPSpritePool.Instance.UnloadAtlas("Splash/splash_info", multipack: false);
         }
 	}
 
     void LoadResources_ToMenu()
     {
-		TPSpritePool.Instance.LoadAtlas("MainScene/menu_info", isCommonResource: true);
+		TPSpritePool.Instance.LoadAtlas("MainScene/menu_info", multipack: true);
     }
 
 	void LoadResources_ToGame(int monsterIndex, bool isForGame)
@@ -426,19 +426,19 @@ public class TransitionController : Singleton<TransitionController>
                 // Level index and gallery index map to the atlas number through different lookups.
                 // For example, "monsters/m" + 5 + "_info" is the atlas for game monster id 5.
                 currentMonsterIndex = MonstersLevelsInfo.GameMonsterID(monsterIndex);
-                TPSpritePool.Instance.LoadAtlas("monsters/m" + currentMonsterIndex + "_info", Vector2.zero, isCommonResource: true);
+                TPSpritePool.Instance.LoadAtlas("monsters/m" + currentMonsterIndex + "_info", Vector2.zero, multipack: true);
             }
         }
         else
         {
             currentMonsterIndex = MonstersLevelsInfo.GameMonsterIDBasedOnGalleryID(monsterIndex);
-            TPSpritePool.Instance.LoadAtlas("monsters/m" + currentMonsterIndex + "_info", Vector2.zero, isCommonResource: true);
+            TPSpritePool.Instance.LoadAtlas("monsters/m" + currentMonsterIndex + "_info", Vector2.zero, multipack: true);
         }
     }
 
     void LoadResources_ToAbout()
     {
-        TPSpritePool.Instance.LoadAtlas("About/about_info", isCommonResource: true);
+        TPSpritePool.Instance.LoadAtlas("About/about_info", multipack: true);
     }
 
     bool IsGalleryRepaintingNeeded;
@@ -448,19 +448,19 @@ public class TransitionController : Singleton<TransitionController>
         // light or normal background is picked by completion state.
         if (IsGalleryRepaintingNeeded)
         {
-            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_info", isCommonResource: true);
-            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_light_info", isCommonResource: true);
-            TPSpritePool.Instance.LoadAtlas("Congrat/congrat_info", isCommonResource: false);
+            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_info", multipack: true);
+            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_light_info", multipack: true);
+            TPSpritePool.Instance.LoadAtlas("Congrat/congrat_info", multipack: false);
         }
         else if (Singleton<MenuData>.Instance.IsGameCompleted)
         {
-            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_light_info", isCommonResource: true);
+            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_light_info", multipack: true);
         }
         else
         {
-            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_info", isCommonResource: true);
+            TPSpritePool.Instance.LoadAtlas("Gallery/galleryBack_info", multipack: true);
         }
-        TPSpritePool.Instance.LoadAtlas("Gallery/monsters/m_info", isCommonResource: true);
+        TPSpritePool.Instance.LoadAtlas("Gallery/monsters/m_info", multipack: true);
     }
 
     void UnloadAllResources_ToGallery()
@@ -491,15 +491,15 @@ public class TransitionController : Singleton<TransitionController>
     
     void UnloadGalleryResources()
     {
-        TPSpritePool.Instance.UnloadAtlas("Gallery/galleryBack_info", isCommonResource: true);
-        TPSpritePool.Instance.UnloadAtlas("Gallery/galleryBack_light_info", isCommonResource: true);
-        TPSpritePool.Instance.UnloadAtlas("Gallery/monsters/m_info", isCommonResource: true);
-        TPSpritePool.Instance.UnloadAtlas("Congrat/congrat_info", isCommonResource: false);
+        TPSpritePool.Instance.UnloadAtlas("Gallery/galleryBack_info", multipack: true);
+        TPSpritePool.Instance.UnloadAtlas("Gallery/galleryBack_light_info", multipack: true);
+        TPSpritePool.Instance.UnloadAtlas("Gallery/monsters/m_info", multipack: true);
+        TPSpritePool.Instance.UnloadAtlas("Congrat/congrat_info", multipack: false);
     }
 
     void UnloadMenuResources()
     {
-		TPSpritePool.Instance.UnloadAtlas("MainScene/menu_info", isCommonResource: true);
+		TPSpritePool.Instance.UnloadAtlas("MainScene/menu_info", multipack: true);
     }
 
     void UnloadGameResources()
@@ -508,14 +508,14 @@ public class TransitionController : Singleton<TransitionController>
         // an index is held.
         if (currentMonsterIndex >= 0)
         {
-            TPSpritePool.Instance.UnloadAtlas("monsters/m" + currentMonsterIndex + "_info", isCommonResource: true);
+            TPSpritePool.Instance.UnloadAtlas("monsters/m" + currentMonsterIndex + "_info", multipack: true);
             currentMonsterIndex = -1;
         }
     }
 
     void UnloadAboutResources()
     {
-		TPSpritePool.Instance.UnloadAtlas("About/about_info", isCommonResource: true);
+		TPSpritePool.Instance.UnloadAtlas("About/about_info", multipack: true);
     }
 
     #region Transition to Menu Scene

@@ -1,0 +1,173 @@
+// Stand-in for Unity's UnityEngine.Animator: keeps its parameters and plays clips (see AnimationClip) chosen by
+// them; a playing clip sends its events as messages to its game object. Nothing is drawn.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class Animator : Behaviour
+    {
+        // Filled by the start on a prefab's animator.
+        public List<AnimationClip> clips = new List<AnimationClip>();
+
+        private State _state;
+
+        public bool logWarnings { get; set; } = true;
+
+        // Runtime state belongs to this animator alone: a clone made by Instantiate starts afresh, as in the engine.
+        private State S
+        {
+            get
+            {
+                if (_state == null || _state.Owner != this)
+                {
+                    _state = new State { Owner = this };
+                }
+                return _state;
+            }
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            S.Bools[name] = value;
+            if (value)
+            {
+                PlayWhere(c => c == name);
+            }
+        }
+
+        public bool GetBool(string name)
+        {
+            bool value;
+            S.Bools.TryGetValue(name, out value);
+            return value;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            S.Numbers[name] = value;
+            PlayWhere(c => c.StartsWith(name + "=") && float.Parse(c.Substring(name.Length + 1), CultureInfo.InvariantCulture) == value);
+        }
+
+        public float GetFloat(string name)
+        {
+            float value;
+            S.Numbers.TryGetValue(name, out value);
+            return value;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            SetFloat(name, value);
+        }
+
+        public int GetInteger(string name)
+        {
+            return (int)GetFloat(name);
+        }
+
+        internal override void EngineEnable()
+        {
+            PlayWhere(string.IsNullOrEmpty);
+        }
+
+        internal override void EngineUpdate()
+        {
+            State s = S;
+            AnimationClip clip = s.Clip;
+            if (clip == null)
+            {
+                return;
+            }
+            int play = s.Plays;
+            float from = s.Time;
+            float to = from + Time.deltaTime;
+            s.Time = to;
+            if (to < clip.length)
+            {
+                Fire(clip, play, from, to);
+                return;
+            }
+            Fire(clip, play, from, float.PositiveInfinity);
+            if (s.Plays != play)
+            {
+                return;
+            }
+            if (clip.loop && clip.length > 0f)
+            {
+                s.Time = to - clip.length;
+                Fire(clip, play, 0f, s.Time);
+            }
+            else
+            {
+                s.Clip = null;
+            }
+        }
+
+        // Starts the first clip whose condition matches, unless it is the one already playing.
+        private void PlayWhere(System.Func<string, bool> matches)
+        {
+            foreach (AnimationClip clip in clips)
+            {
+                if (matches(clip.condition ?? ""))
+                {
+                    if (S.Clip != clip)
+                    {
+                        S.Clip = clip;
+                        S.Time = 0f;
+                        S.Plays++;
+                    }
+                    return;
+                }
+            }
+        }
+
+        // Sends the events with from <= time < to (to is infinite at the clip's end, taking events at its length),
+        // stopping if an event starts another clip.
+        private void Fire(AnimationClip clip, int play, float from, float to)
+        {
+            foreach (AnimationEvent e in clip.events.Where(e => e.time >= from && e.time < to && e.time <= clip.length).OrderBy(e => e.time).ToList())
+            {
+                if (S.Plays != play || IsDestroyed)
+                {
+                    return;
+                }
+                Send(e);
+            }
+        }
+
+        // With a parameter when a receiving method takes one: the event itself, or its string, float or int.
+        private void Send(AnimationEvent e)
+        {
+            foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+            {
+                for (System.Type type = script.GetType(); type != null; type = type.BaseType)
+                {
+                    MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(m => m.Name == e.functionName && m.GetParameters().Length == 1);
+                    if (method != null)
+                    {
+                        System.Type p = method.GetParameters()[0].ParameterType;
+                        object value = p == typeof(string) ? e.stringParameter : p == typeof(float) ? e.floatParameter
+                            : p == typeof(int) ? e.intParameter : (object)e;
+                        gameObject.SendMessage(e.functionName, value);
+                        return;
+                    }
+                }
+            }
+            gameObject.SendMessage(e.functionName);
+        }
+
+        private sealed class State
+        {
+            public Animator Owner;
+            public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
+            public readonly Dictionary<string, float> Numbers = new Dictionary<string, float>();
+            public AnimationClip Clip;
+            public float Time;
+            public int Plays;
+        }
+    }
+}

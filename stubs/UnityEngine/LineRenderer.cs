@@ -1,0 +1,47 @@
+// Stand-in for Unity's UnityEngine.LineRenderer: holds the line's widths, colours and points.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class LineRenderer : Renderer
+    {
+        private readonly List<Vector3> _positions = new List<Vector3>();
+
+        public float startWidth { get; private set; } = 1f;
+        public float endWidth { get; private set; } = 1f;
+        public Color startColor { get; private set; } = Color.white;
+        public Color endColor { get; private set; } = Color.white;
+        public int positionCount { get { return _positions.Count; } }
+
+        public void SetWidth(float start, float end)
+        {
+            startWidth = start;
+            endWidth = end;
+        }
+
+        public void SetColors(Color start, Color end)
+        {
+            startColor = start;
+            endColor = end;
+        }
+
+        public void SetVertexCount(int count)
+        {
+            while (_positions.Count < count)
+            {
+                _positions.Add(Vector3.zero);
+            }
+            _positions.RemoveRange(count, _positions.Count - count);
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            _positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return _positions[index];
+        }
+    }
+}
