@@ -4,12 +4,15 @@ using UnityEngine;
 public class CharmedGraphView : GraphView
 {
     public Font NumbersFont;
+    public GameObject DefaultVertexPrefab;
+    public GameObject FlippingVertexPrefab;
 
     private Transform _numbersParent;
 
     private int _scenarioIndex = 0;
     private int _scenarioTotalSteps;
     private Dictionary<int, List<int>> _vertexNumbers = new Dictionary<int, List<int>>();
+    private List<int> _scenario;
 
     /// <summary>
     /// Builds, for each vertex, the 1-based step numbers at which a random scenario visits it. A
@@ -19,6 +22,7 @@ public class CharmedGraphView : GraphView
     protected void GenerateVertexNumbers()
     {
         List<int> scenario = EulerGraph.RandomScenario(EulerGraph.GenerateEdges(_graph.GetEdges()));
+        _scenario = scenario;
 
         _vertexNumbers = new Dictionary<int, List<int>>();
         foreach (int i in _vertices.Keys)
@@ -63,14 +67,34 @@ public class CharmedGraphView : GraphView
         }
     }
 
+    /// <summary>
+    /// A Flipping vertex is made from FlippingVertexPrefab and any other from DefaultVertexPrefab.
+    /// </summary>
+    protected override VertexView CreateVertex(CustomGraph.Vertex v)
+    {
+        GameObject prefab = v.Type == CustomGraph.Vertex.VertexTypes.Flipping ? FlippingVertexPrefab : DefaultVertexPrefab;
+        GameObject vertexObj = (GameObject)Instantiate(prefab);
+        vertexObj.name = "vertex " + v.ID;
+        vertexObj.transform.parent = _verticesTransform;
+        vertexObj.transform.position = MathHelpers.V2ToV3(v.Position, 0);
+
+        VertexView view = vertexObj.GetComponent<VertexView>();
+        view.Init(v, vertexSortingLayerID);
+        _vertices.Add(v.ID, view);
+        return view;
+    }
+
+    /// <summary>
+    /// A stroke starts at the scenario's first vertex and goes on to its vertices in order.
+    /// </summary>
     protected override bool IsStartingVertex(VertexView v)
     {
-        return false;
+        return v.VertexInfo.ID == _scenario[0];
     }
 
     protected override bool IsNextVertex(VertexView v)
     {
-        return false;
+        return v.VertexInfo.ID == _scenario[_scenarioIndex];
     }
 
     /// <summary>
@@ -101,6 +125,7 @@ public class CharmedGraphView : GraphView
     protected override void OnPlacingLine(VertexView v1, VertexView v2)
     {
         _scenarioIndex++;
+        v2.OnMatch(_scenarioIndex == _scenarioTotalSteps);
     }
 
     /// <summary>

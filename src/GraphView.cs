@@ -279,8 +279,7 @@ public class GraphView : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the placed-edge container is destroyed here; the vertex container and the vertex
-    /// objects stay.
+    /// The placed-edge container and the vertex container are destroyed with their objects.
     /// </summary>
     public virtual void DestroyCurrentGraph()
     {
@@ -290,6 +289,11 @@ public class GraphView : MonoBehaviour
         {
             Destroy( _finalEdgesTransform.gameObject );
             _finalLines.Clear();
+        }
+
+        if( _verticesTransform != null )
+        {
+            Destroy( _verticesTransform.gameObject );
         }
     }
 

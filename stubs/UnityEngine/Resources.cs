@@ -51,5 +51,13 @@ namespace UnityEngine
         {
             get { return _bytes; }
         }
+
+        /// <summary>
+        /// A text asset prints as its text.
+        /// </summary>
+        public override string ToString()
+        {
+            return text;
+        }
     }
 }
