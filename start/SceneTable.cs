@@ -4,7 +4,7 @@ using UnityEngine;
 /// The scenes of the game, as the engine would load them: for each scene name the code loads,
 /// the objects that scene holds.
 /// </summary>
-public static class SceneTable
+public static partial class SceneTable
 {
     public const string FirstScene = "DrateLioSplash";
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -6,13 +7,42 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts each test from an empty world with empty prefs.
+/// Starts each test from an empty world with empty prefs, and plays the game through the start's
+/// own scene table and input commands.
 /// </summary>
 public static class Play
 {
+    private static StringWriter _log;
+
     public static void Begin()
     {
         Engine.Reset();
         Engine.PrefsFolder = Directory.CreateTempSubdirectory("prefs").FullName;
+    }
+
+    /// <summary>
+    /// Loads the first scene as the start does; what the game prints is kept for Log.
+    /// </summary>
+    public static void FromStart()
+    {
+        Begin();
+        _log = new StringWriter();
+        Console.SetOut(_log);
+        SceneTable.Fill();
+        Engine.LoadScene(SceneTable.FirstScene);
+    }
+
+    /// <summary>
+    /// Runs input commands, one a line, as the start reads them.
+    /// </summary>
+    public static void Input(string commands)
+    {
+        foreach (string line in commands.Split('\n'))
+            Commands.Run(line);
+    }
+
+    public static string Log
+    {
+        get { return _log.ToString(); }
     }
 }

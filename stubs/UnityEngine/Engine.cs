@@ -91,6 +91,7 @@ namespace UnityEngine
             FrameCount = 0;
             IsLoadingLevel = false;
             QuitRequested = false;
+            Random.seed = 0;
             OnReset?.Invoke();
         }
 

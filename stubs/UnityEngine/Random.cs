@@ -1,9 +1,10 @@
-// Stand-in for Unity's UnityEngine.Random: a static random source; setting `seed` makes runs repeatable.
+// Stand-in for Unity's UnityEngine.Random: a static random source, seeded the same at every start and
+// Engine.Reset, so that a run with the same input plays the same way; setting `seed` changes it.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random _random = new System.Random();
+        private static System.Random _random = new System.Random(0);
 
         public static int seed
         {
