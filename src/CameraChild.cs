@@ -37,15 +37,11 @@ public class CameraChild : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades the sprites of the object and its children in; an object that is not hidden is left
-    /// as it is, so its own fades are not disturbed.
+    /// Fades the sprites of the object and its children in, also when it was not hidden by Hide:
+    /// gallery monsters start transparent and are shown this way when their stop comes.
     /// </summary>
     public void Show(float duration)
     {
-        if (!IsHidden)
-        {
-            return;
-        }
         IsHidden = false;
         FadeTo(transform, 1f, duration);
     }

@@ -213,6 +213,8 @@ public class GameflowController : MonoBehaviour
     {
         // A solve locks the level buttons until both difficulty and like are given. Both flags are
         // cleared so answers from an earlier level do not count.
+        // The graph goes first, as its destroy event hides the rating panel.
+        _graphView.DestroyCurrentGraph();
         IsCompletingStarted = false;
         IsCompleted = true;
         showRateGraph = true;
@@ -220,7 +222,6 @@ public class GameflowController : MonoBehaviour
         setDifficulty = false;
         setRate = false;
         _analytics.MarkSuccess(Time.time - timeStamp);
-        _graphView.DestroyCurrentGraph();
     }
 
     private void OnGraphWillDestroy()

@@ -21,8 +21,9 @@ public class MenuDataCleaner : MonoBehaviour
 	{
 		if (CurrentUnityScene.Instance.SceneName == "AboutScene")
 		{
-			// Any touch released below world y -6.82 in the about scene wipes all progress.
-			if (gesture.GetTouchToWordlPoint(0f, true).y < -6.82f)
+			// Any touch released below world y -6.82, scaled to the device quality, in the about scene
+			// wipes all progress.
+			if (gesture.GetTouchToWordlPoint(0f, true).y < QualitySetter.ApplyQuality(-6.82f))
 			{
 				MenuData.Instance.ResetData();
 			}

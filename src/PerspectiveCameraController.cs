@@ -215,7 +215,8 @@ public class PerspectiveCameraController : MonoBehaviour
 
 	void UpdateChildrenVisibility(int stopIndex)
 	{
-		ObjectsToDraw.ForEach((GameObject o) => 
+		// A copy is walked, so that the entries of destroyed objects can be dropped on the way.
+		new List<GameObject>(ObjectsToDraw).ForEach((GameObject o) => 
 		{ 
 			var parentObject = ParentCameraObject(o);
 			if (parentObject != null)
@@ -231,8 +232,6 @@ public class PerspectiveCameraController : MonoBehaviour
 				}
 			} else
 			{
-				// Removing from the list being iterated by ForEach throws in .NET, so an entry
-				// that resolves to null cannot be dropped this way.
 				ObjectsToDraw.Remove(o);
 			}
 		});

@@ -10,12 +10,17 @@ public static partial class SceneTable
 
     public static void Fill()
     {
+        // The player settings: an iPad held upright.
+        Engine.SetScreen(768, 1024);
         Engine.Scenes[FirstScene] = BuildFirstScene;
-    }
-
-    private static void BuildFirstScene()
-    {
-        MainCamera();
+        Engine.Scenes["ComicsScene"] = BuildBaseScene;
+        Engine.Scenes["MainScene"] = BuildMainScene;
+        Engine.Scenes["GameScene"] = BuildGameScene;
+        Engine.Scenes["AboutScene"] = BuildAboutScene;
+        Engine.Scenes["GalleryScene"] = BuildGalleryScene;
+        Engine.Scenes["MonsterShow"] = BuildMonsterShow;
+        Engine.Scenes[GameflowTool] = BuildGameflowTool;
+        Engine.Scenes[MonstersViewer] = BuildMonstersViewer;
     }
 
     private static Camera MainCamera()
@@ -23,7 +28,37 @@ public static partial class SceneTable
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         camera.tag = "MainCamera";
         camera.orthographic = true;
+        camera.orthographicSize = 5.12f;
         camera.transform.position = new Vector3(0, 0, -10);
         return camera;
+    }
+
+    /// <summary>
+    /// An object under parent (at the root when parent is null), at local x, y.
+    /// </summary>
+    private static GameObject Place(string name, GameObject parent, float x = 0f, float y = 0f)
+    {
+        var gameObject = new GameObject(name);
+        if (parent != null)
+        {
+            gameObject.transform.parent = parent.transform;
+        }
+        gameObject.transform.localPosition = new Vector3(x, y, 0f);
+        return gameObject;
+    }
+
+    /// <summary>
+    /// A clip asset: its length and the messages it sends on the way.
+    /// </summary>
+    private static AnimationClip Animation(string name, float length, params AnimationEvent[] events)
+    {
+        var clip = new AnimationClip { name = name, length = length };
+        clip.events.AddRange(events);
+        return clip;
+    }
+
+    private static AnimationEvent At(float time, string functionName)
+    {
+        return new AnimationEvent { time = time, functionName = functionName };
     }
 }

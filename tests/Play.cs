@@ -25,11 +25,18 @@ public static class Play
     /// </summary>
     public static void FromStart()
     {
+        FromStart(SceneTable.FirstScene);
+    }
+
+    /// <summary>
+    /// Loads the named scene as the start's --scene does, and with debug as its --debug does.
+    /// </summary>
+    public static void FromStart(string scene, bool debug = false)
+    {
         Begin();
         _log = new StringWriter();
         Console.SetOut(_log);
-        SceneTable.Fill();
-        Engine.LoadScene(SceneTable.FirstScene);
+        Program.Begin(scene, debug);
     }
 
     /// <summary>

@@ -36,6 +36,7 @@ namespace UnityEngine
         private static HashSet<KeyCode> _keysNext = new HashSet<KeyCode>();
         private static HashSet<string> _guiNext = new HashSet<string>();
         private static int _building;
+        private static bool _quitSent;
         private static string _assetsPath;
         private static string _prefsFolder;
 
@@ -91,6 +92,7 @@ namespace UnityEngine
             FrameCount = 0;
             IsLoadingLevel = false;
             QuitRequested = false;
+            _quitSent = false;
             Random.seed = 0;
             OnReset?.Invoke();
         }
@@ -189,9 +191,15 @@ namespace UnityEngine
             }
         }
 
+        // The application quits at the end of the frame, where OnApplicationQuit is sent.
         internal static void Quit()
         {
             QuitRequested = true;
+        }
+
+        private static void SendQuit()
+        {
+            _quitSent = true;
             foreach (MonoBehaviour m in Objects.ToArray().SelectMany(go => go.Components).OfType<MonoBehaviour>().ToList())
             {
                 if (IsLive(m))
@@ -531,6 +539,10 @@ namespace UnityEngine
 
         private static void EndOfFrame()
         {
+            if (QuitRequested && !_quitSent)
+            {
+                SendQuit();
+            }
             for (int i = _timedDestroy.Count - 1; i >= 0; i--)
             {
                 if (Clock >= _timedDestroy[i].Value - 1e-6)

@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game scene through the start's own scene table: from the menu into a level, its puzzles,
+/// its monster, the level changes, the drop-down and the boss level.
+/// </summary>
+public class StartLevelsTests
+{
+    /// <summary>
+    /// Skips the comic, traces the rune, waits for the menu and opens level 1.
+    /// </summary>
+    private const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
+    private const string ToLevel1 = ToMenu + "\ntap -3.2 0.75\nwait 5";
+    private const string Next = "tap 3.04 -3.82\nwait 3";
+
+    private static string Dump(string commands)
+    {
+        int start = Play.Log.Length;
+        Play.Input(commands + "\ndump");
+        return Play.Log.Substring(start);
+    }
+
+    /// <summary>
+    /// The vertices' numbers are not drawn, so the order is read from the puzzle's view.
+    /// </summary>
+    private static List<int> Trail()
+    {
+        var view = Object.FindObjectOfType<CharmedGraphView>();
+        return (List<int>)typeof(CharmedGraphView).GetField("_scenario", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+    }
+
+    /// <summary>
+    /// One finger down on the first vertex, then on to each of the others, then up.
+    /// </summary>
+    private static string Stroke(IEnumerable<int> vertexIDs)
+    {
+        var commands = vertexIDs.Select((id, i) =>
+        {
+            Vector3 p = GameObject.Find("vertex " + id).transform.position;
+            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", i == 0 ? "down" : "move", p.x, p.y);
+        });
+        return string.Join("\n", commands) + "\nup";
+    }
+
+    private static void Solve()
+    {
+        Play.Input(Stroke(Trail()));
+    }
+
+    /// <summary>
+    /// Both puzzles of level 1, then the time the monster takes to show and its gallery hint to
+    /// close.
+    /// </summary>
+    private static void FinishLevel1()
+    {
+        Play.FromStart();
+        Play.Input(ToLevel1);
+        Solve();
+        Play.Input("wait 4");
+        Solve();
+        Play.Input("wait 14");
+    }
+
+    [Fact]
+    public void StrokeInNumberOrderSolvesThePuzzleAndALiftedOneStartsOver()
+    {
+        Play.FromStart();
+        Play.Input(ToLevel1);
+        List<int> trail = Trail();
+        int stray = new[] { 1, 2, 3, 4 }.First(id => id != trail[1] && id != trail[2]);
+
+        Play.Input(Stroke(new[] { trail[0], trail[1], stray }).Replace("\nup", ""));
+        Assert.Single(Object.FindObjectsOfType<FinalEdgeView>());
+        Play.Input("up\nwait 0.5");
+        Assert.Contains("Graph analytics: graph 1 Failure after", Play.Log);
+        Assert.Empty(Object.FindObjectsOfType<FinalEdgeView>());
+        Assert.All(Object.FindObjectsOfType<VertexView>(), v => Assert.Equal(VertexView.States.Open, v.state));
+
+        Solve();
+        Assert.Contains("Graph completion: graph 1 solved", Play.Log);
+    }
+
+    [Fact]
+    public void SolvedPuzzleMarksItsDotAndTheLevelGoesOnToItsNextPuzzle()
+    {
+        Play.FromStart();
+        string first = Dump(ToLevel1);
+        Assert.Contains("Progress Indicator/dot #1 'level_progress0'", first);
+        Assert.Contains("Progress Indicator/dot #2 'level_progress1'", first);
+
+        Solve();
+        string second = Dump("wait 4");
+        Assert.Contains("Progress Indicator/dot #1 'level_progress1'", second);
+        Assert.Contains("Progress Indicator/dot #2 'level_progress2'", second);
+        Assert.Contains("Graph analytics: graph 2 SetLevel", second);
+        Assert.Contains("Gameflow/Vertices/vertex 4 'game_vertex'", second);
+    }
+
+    [Fact]
+    public void FinishedLevelIsSavedAndReleasesAMonsterThatAnswersTaps()
+    {
+        FinishLevel1();
+        Assert.Equal(MenuElementState.Just_completed, MenuData.Instance.LevelState(1));
+        Assert.Equal(MenuElementState.Current, MenuData.Instance.LevelState(2));
+        var monster = Object.FindObjectOfType<GameMonster>();
+        Assert.True(monster.AnimationFrame >= 2);
+
+        string tapped = Dump("tap 0 0");
+        Assert.Contains("Analytics: MonsterPressed 1", tapped);
+        Assert.Contains("tap_ovalformed", tapped);
+        Assert.True(monster.AnimationFrame < 2);
+
+        // The next run, with the same prefs.
+        Engine.Reset();
+        Program.Begin(SceneTable.FirstScene, false);
+        string menu = Dump(ToMenu);
+        Assert.Contains("Menu/Level1 'anchor-fill'", menu);
+        Assert.Contains("Menu/Level2/Glow 'fox-glow'", menu);
+    }
+
+    [Fact]
+    public void NextAndSwipesChangeToOpenLevelsOnly()
+    {
+        FinishLevel1();
+        Assert.Contains("Pager/page #2 'game_pageDot' at (-3.38, -4.7) alpha 1", Dump(Next));
+        Assert.Contains("Graph analytics: graph 3 SetLevel", Play.Log);
+
+        Play.Input("drag 2 -3.5 -2 -3.5 0.1\nwait 3");
+        Assert.Equal(2, CurrentLevelNumber.Instance.levelID);
+        Assert.DoesNotContain("graph 5 SetLevel", Play.Log);
+
+        Play.Input("drag -2 -3.5 2 -3.5 0.1\nwait 3");
+        Assert.Equal(1, CurrentLevelNumber.Instance.levelID);
+        Assert.Contains("Graph analytics: graph 1 SetLevel", Play.Log.Substring(Play.Log.IndexOf("graph 3 SetLevel")));
+    }
+
+    [Fact]
+    public void DropDownPausesThePuzzleAndLeadsToTheMenuWithTheNewState()
+    {
+        FinishLevel1();
+        Play.Input(Next + "\ntap 3.2 4.5\nwait 1");
+        Solve();
+        Assert.Contains("Progress Indicator/dot #1 'level_progress0' at (3.4, 4.44) alpha 0", Dump("wait 1"));
+        Assert.DoesNotContain("graph 3 InteractionBegin", Play.Log);
+
+        string menu = Dump("tap 3.2 3.89\nwait 8");
+        Assert.Contains("Menu/Level1 'anchor-fill'", menu);
+        Assert.Contains("Menu/Level2/Glow 'fox-glow'", menu);
+        Assert.DoesNotContain("Gameflow/", menu);
+    }
+
+    [Fact]
+    public void BossLevelEndsInTheGalleryRepaint()
+    {
+        Play.FromStart();
+        string levels = Resources.Load<TextAsset>("levels").text;
+        PlayerPrefs.SetString("LevelsData", levels.Replace("current", "finished").Replace("disabled", "finished"));
+        Play.Input(ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        Assert.Contains("Graph analytics: graph 61 SetLevel", Play.Log);
+
+        Solve();
+        string gallery = Dump("wait 7.5");
+        Assert.True(MenuData.Instance.IsBossCompleted());
+        Assert.True(Object.FindObjectOfType<GalleryController>().IsRepaintingNeeded);
+        Assert.Contains("evil", gallery);
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// From the publisher splash to the menu and its controls, through the start's own scene table.
+/// </summary>
+public class StartMenuTests
+{
+    /// <summary>
+    /// Skips the comic, traces the rune and waits for the menu.
+    /// </summary>
+    private const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
+
+    /// <summary>
+    /// Runs the commands and a dump; gives what they printed.
+    /// </summary>
+    private static string Dump(string commands)
+    {
+        int start = Play.Log.Length;
+        Play.Input(commands + "\ndump");
+        return Play.Log.Substring(start);
+    }
+
+    [Fact]
+    public void SplashReadsTheLevelsAndTheComicPlaysThroughToTheRune()
+    {
+        Play.FromStart();
+        Assert.Contains("sprite DrateLioSplash 'dratelio_splash'", Dump(""));
+        Assert.Equal(30, MenuData.Instance.CountOfLevels);
+        Assert.Equal(1, MenuData.Instance.CurrentLevelID());
+
+        string comics = Dump("wait 2.1");
+        Assert.Contains("scenes ComicsScene" + Environment.NewLine, comics);
+        Assert.Contains("ComicsController/Blured_4 'comics_4_blured'", comics);
+
+        string rune = Dump("wait 44");
+        Assert.Contains("Analytics: ComicsExitAt 1", rune);
+        Assert.Contains("Rune(Clone)/VERTEX2/For scaling/Dot2 'game_dot'", rune);
+    }
+
+    [Fact]
+    public void TouchSkipsTheComic()
+    {
+        Play.FromStart();
+        string rune = Dump("wait 3\ntap 0 0\nwait 3.5");
+        Assert.Contains("Analytics: ComicsExitAt 0.02", rune);
+        Assert.Contains("Rune(Clone)/VERTEX1/For scaling/Dot1 'game_dot'", rune);
+    }
+
+    [Fact]
+    public void RuneLeadsThroughMagicAndBlackHoleToTheMenu()
+    {
+        Play.FromStart();
+        Assert.Contains("MagicStar 'splash_magicDot'", Dump("wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 0.5"));
+        string blackHole = Dump("wait 2");
+        Assert.Contains("BlackHole(Clone)/Hole/Circle 'splash_blackCircle'", blackHole);
+        Assert.Contains("blackhole_falling", blackHole);
+
+        string menu = Dump("wait 4.5");
+        Assert.Contains("game-logo 'game-logo' at (0, 3.5) alpha 1", menu);
+        Assert.Contains("Menu/Level1 'anchor' at (-3.2, 0.75) alpha 1", menu);
+        Assert.Contains("sounds main_dark", menu);
+    }
+
+    [Fact]
+    public void MenuPagesWithADragAndStopsAtItsEnds()
+    {
+        Play.FromStart();
+        Play.Input(ToMenu);
+        string last = Dump("drag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1");
+        Assert.Contains("Menu/Level21 'sun' at (-3.2, 0.75) alpha 1", last);
+        Assert.DoesNotContain("Menu/Level11 ", last);
+
+        Assert.Contains("Menu/Level11 'fox' at (-3.2, 0.75) alpha 1", Dump("drag -2 0 2 0 0.3\nwait 1"));
+    }
+
+    [Fact]
+    public void OpenLevelStartsTheTransitionAndDisabledOneDoesNothing()
+    {
+        Play.FromStart();
+        Play.Input(ToMenu);
+        string disabled = Dump("tap -1.6 0.75\nwait 1");
+        Assert.DoesNotContain("LabelLoading1", disabled);
+        Assert.Contains("Menu/Level2 'fox' at (-1.6, 0.75) alpha 1", disabled);
+
+        Assert.Contains("LabelLoading1 'loadingLabel_1' at (0, 0) alpha 1", Dump("tap -3.2 0.75\nwait 0.4"));
+    }
+
+    [Fact]
+    public void DropDownMutesAndTheNextRunKeepsIt()
+    {
+        Play.FromStart();
+        Play.Input(ToMenu);
+        Assert.Contains("dropdown_sound 'dropdown_soundOn'", Dump("tap 3.2 4.5\nwait 0.5"));
+        Assert.Contains("dropdown_sound 'dropdown_soundOff'", Dump("tap 3.2 2.1"));
+        Assert.Contains("dropdown_sound 'dropdown_soundOn'", Dump("tap 3.2 2.1"));
+        Assert.Contains("dropdown_sound 'dropdown_soundOff'", Dump("tap 3.2 2.1"));
+        Assert.DoesNotContain("dropdown_sound", Dump("tap 3.2 4.5\nwait 0.5"));
+
+        // The next run, with the same prefs.
+        Engine.Reset();
+        Program.Begin(SceneTable.FirstScene, false);
+        Play.Input(ToMenu);
+        Assert.Contains("dropdown_sound 'dropdown_soundOff'", Dump("tap 3.2 4.5\nwait 0.5"));
+    }
+
+    [Fact]
+    public void BackKeyOnTheMenuAsksToQuit()
+    {
+        Play.FromStart();
+        Play.Input(ToMenu + "\nkey escape\nwait 0.5\ngui No\nwait 0.5");
+        Assert.Contains("Analytics: LockScreenFail", Play.Log);
+        Assert.Contains("Menu/Level11 'fox'", Dump("drag 2 0 -2 0 0.3\nwait 1"));
+
+        try
+        {
+            Play.Input("key escape\nwait 0.5\ngui Yes");
+            Assert.True(Engine.QuitRequested);
+            Assert.Contains("Analytics: LockScreenSuccess", Play.Log);
+        }
+        finally
+        {
+            ForgetQuit();
+        }
+    }
+
+    /// <summary>
+    /// A new run starts with the game's statics afresh: the quitting flag of each Singleton is
+    /// cleared for the tests that follow.
+    /// </summary>
+    private static void ForgetQuit()
+    {
+        foreach (Type type in typeof(Singleton<>).Assembly.GetTypes())
+        {
+            for (Type t = type.BaseType; t != null; t = t.BaseType)
+            {
+                if (t.IsGenericType && !t.ContainsGenericParameters && t.GetGenericTypeDefinition() == typeof(Singleton<>))
+                {
+                    t.GetField("_applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The About screen, the gallery, the full-size monster and the world they recolour, through the
+/// start's own scene table.
+/// </summary>
+public class StartScreensTests
+{
+    /// <summary>
+    /// Skips the comic, traces the rune and waits for the menu.
+    /// </summary>
+    private const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
+    private const string ToAbout = "tap 3.2 4.5\nwait 0.5\ntap 3.2 2.7\nwait 5";
+    private const string ToGallery = "tap 3.2 4.5\nwait 0.5\ntap 3.2 3.3\nwait 7";
+
+    /// <summary>
+    /// Starts with the levels in the given states (by level, from 1), the rest disabled, saved as
+    /// the game saves them.
+    /// </summary>
+    private static void FromStartWith(params string[] states)
+    {
+        Play.FromStart();
+        var levels = new JSONObject(Resources.Load<TextAsset>("levels").text);
+        for (int i = 0; i < states.Length; i++)
+        {
+            levels["levels"][(i + 1).ToString()]["state"] = new JSONObject("\"" + states[i] + "\"");
+        }
+        PlayerPrefs.SetString("LevelsData", levels.Print(false));
+    }
+
+    private static string Dump(string commands)
+    {
+        int start = Play.Log.Length;
+        Play.Input(commands + "\ndump");
+        return Play.Log.Substring(start);
+    }
+
+    /// <summary>
+    /// One finger through the boss puzzle's vertices in their order, read from the puzzle's view.
+    /// </summary>
+    private static void SolvePuzzle()
+    {
+        var view = Object.FindObjectOfType<CharmedGraphView>();
+        var trail = (List<int>)typeof(CharmedGraphView).GetField("_scenario", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+        Play.Input(string.Join("\n", trail.Select((id, i) =>
+        {
+            Vector3 p = GameObject.Find("vertex " + id).transform.position;
+            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", i == 0 ? "down" : "move", p.x, p.y);
+        })) + "\nup");
+    }
+
+    /// <summary>
+    /// The first printed line that holds the fragment, which must be there.
+    /// </summary>
+    private static string Line(string dump, string fragment)
+    {
+        return dump.Split('\n').First(line => line.Contains(fragment));
+    }
+
+    [Fact]
+    public void AboutOpensFromTheDropDownItsButtonsOpenTheLinksAndALowFingerResetsProgress()
+    {
+        FromStartWith("finished", "finished", "current");
+        string about = Dump(ToMenu + "\n" + ToAbout);
+        Assert.Contains("Analytics: EnteredScene AboutScene", about);
+        Assert.Contains("AboutController/Solmerex 'about_btn_dratelio' at (0, 1.5) alpha 1", about);
+        Assert.Contains("about_back", Line(about, "sounds"));
+
+        string links = Dump("tap 0 1.5\ntap 0 -1.2");
+        Assert.Contains("OpenURL: http://www.games-publisher.example/games/", links);
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Game+Studio", links);
+        Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(1));
+
+        Assert.Contains("Analytics: ProgressReset", Dump("tap 0 -4.5"));
+        Assert.Equal(MenuElementState.Current, MenuData.Instance.LevelState(1));
+        Assert.All(Enumerable.Range(2, 29), id => Assert.Equal(MenuElementState.Disabled, MenuData.Instance.LevelState(id)));
+    }
+
+    [Fact]
+    public void GalleryShowsTheReleasedMonstersRepaintsTheNewOneAndATapPlaysAMonster()
+    {
+        FromStartWith("finished", "finished", "finished", "just_completed", "current");
+        string gallery = Dump(ToMenu + "\n" + ToGallery);
+        Assert.Contains("Analytics: EnteredScene GalleryScene", gallery);
+        Assert.Contains("GalleryController/gallery_back 'gallery_back' at (0, 0) alpha 1", gallery);
+        Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm19_body' at (-3, 3."));
+        Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm26_body' at (0"));
+        Assert.Contains("alpha 1", Line(gallery, "Dark/Monster/Body 'm41_body_dark' at (3, 3."));
+        Assert.DoesNotContain("'m41_body'", gallery);
+
+        Play.Input("wait 4");
+        Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(4));
+        Assert.Contains("Normal/Monster/Body 'm12_body'", Dump(""));
+
+        var tapped = Object.FindObjectsOfType<GalleryMonster>().First(m => m.ID == 41).GetComponent<Animator>();
+        string tap = Dump("tap 3 3.5");
+        Assert.Contains("gallery_nut", Line(tap, "sounds"));
+        Assert.True(tapped.GetBool("Tap"));
+        Play.Input("wait 1.1");
+        Assert.False(tapped.GetBool("Tap"));
+    }
+
+    [Fact]
+    public void ReleasedMonsterOpensFullSizeAndItsCloseButtonReturnsToTheGallery()
+    {
+        FromStartWith("finished", "current");
+        Play.Input(ToMenu + "\n" + ToGallery);
+        string show = Dump("tap -3 3.5\nwait 8");
+        Assert.Contains("Analytics: OpenFullSizeMonsterPreview 19", show);
+        Assert.Contains("ShownMonster(Clone)/Part: m1_", show);
+        Assert.Contains("MonsterShowingController/ButtonClose 'monsterPreview_close' at (-3.34, 4.62) alpha 1", show);
+        Assert.DoesNotContain("GalleryMonster(Clone)", show);
+
+        string gallery = Dump("tap -3.34 4.62\nwait 7");
+        Assert.Contains("Analytics: EnteredScene GalleryScene", gallery);
+        Assert.DoesNotContain("ShownMonster", gallery);
+        Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm19_body'"));
+    }
+
+    [Fact]
+    public void BossRepaintsTheWorldLightWithCongratulationsAndLaterGalleriesStayLight()
+    {
+        FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
+        Play.Input(ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        SolvePuzzle();
+        string congrats = Dump("wait 25");
+        Assert.Contains("Analytics: RepaintWorld", congrats);
+        Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", congrats);
+        Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", congrats);
+        Assert.Contains("WorldSky/Helper 'world_sky_1' at (0, 0) alpha 1", congrats);
+        Assert.Contains("alpha 0", Line(congrats, "Fog/fog_1"));
+        Assert.Contains("/Helper 'light_bat1_", congrats);
+
+        Assert.DoesNotContain("CongratText", Dump("wait 3\ntap 0 0\nwait 1"));
+        string menu = Dump("tap 3.2 4.5\nwait 0.5\ntap 3.2 3.9\nwait 6");
+        Assert.Contains("main_happy", Line(menu, "sounds"));
+
+        string gallery = Dump(ToGallery);
+        Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", gallery);
+        Assert.Contains("GalleryController/Blinks/Blink1 'galerry_sun_lights1'", gallery);
+        Assert.Contains("WorldSky/Helper 'world_sky_1' at (0, 0) alpha 1", gallery);
+        Assert.Contains("GalleryMonster(Clone)/m19_paint_dark 'm19_paint'", gallery);
+        Assert.DoesNotContain("RepaintWorld", gallery);
+        Assert.DoesNotContain("Error:", Play.Log);
+    }
+
+    [Fact]
+    public void BackKeyLeavesAboutAndTheGalleryForTheMenuAndTheMonsterForTheGallery()
+    {
+        FromStartWith("finished", "current");
+        Play.Input(ToMenu + "\n" + ToAbout);
+        Assert.Contains("Analytics: EnteredScene MainScene", Dump("key escape\nwait 5"));
+        Play.Input(ToGallery);
+        Assert.Contains("Analytics: EnteredScene MainScene", Dump("key escape\nwait 6"));
+        Play.Input(ToGallery + "\ntap -3 3.5\nwait 8");
+        Assert.Contains("Analytics: EnteredScene GalleryScene", Dump("key escape\nwait 7"));
+    }
+}
