@@ -11,27 +11,8 @@ public static partial class SceneTable
     /// </summary>
     private static void BuildGameScene()
     {
-        var graph = new GameObject("Gameflow");
-        var view = graph.AddComponent<CharmedGraphView>();
-        view.TaskAppearing = AudioClip.Create("task_appearing", 1f);
-        view.GraphMatching = AudioClip.Create("graph_matching", 2.5f);
-        view.edgeFinalLine = new Material { name = "edgeFinalLine" };
-        view.edgeFinalEndCap = new Texture2D(32, 32);
-
-        var plain = Engine.CreatePrefab("DefaultVertex").AddComponent<DefaultVertexView>();
-        plain.openSprite = GameSprite("game_vertex", 128);
-        plain.openColor = Color.white;
-        view.DefaultVertexPrefab = plain.gameObject;
-
-        var flipping = Engine.CreatePrefab("FlippingVertex").AddComponent<FlippingVertexView>();
-        flipping.openSprite = GameSprite("game_vertexFlip", 128);
-        flipping.openColor = Color.white;
-        flipping.flipSprite = GameSprite("game_vertexFlipArrow", 128);
-        flipping.flipColor = Color.white;
-        view.FlippingVertexPrefab = flipping.gameObject;
-
-        graph.AddComponent<GraphAnalyticsData>();
-        var flow = graph.AddComponent<GameflowController>();
+        var graph = GameflowObject();
+        var flow = graph.GetComponent<GameflowController>();
         flow.UseRemoteController = true;
         graph.AddComponent<DestroyerChild>();
 
@@ -54,7 +35,7 @@ public static partial class SceneTable
         controller.GFController = flow;
         controller.ButtonNext = buttonNext;
         controller.Pager = pager;
-        controller.MonsterPrefab = MonsterPrefab();
+        controller.MonsterPrefab = MonsterPrefab("Monster");
         controller.ParticleStars = Particles("ParticleStars", 20f);
         controller.ParticleBlured = Particles("ParticleBlured", 10f);
         controller.DustWhite1 = Engine.CreatePrefab("DustWhite1");
@@ -64,11 +45,40 @@ public static partial class SceneTable
     }
 
     /// <summary>
+    /// The puzzle object: the graph view with its vertex prefabs, its analytics and the game flow.
+    /// </summary>
+    private static GameObject GameflowObject()
+    {
+        var graph = new GameObject("Gameflow");
+        var view = graph.AddComponent<CharmedGraphView>();
+        view.TaskAppearing = AudioClip.Create("task_appearing", 1f);
+        view.GraphMatching = AudioClip.Create("graph_matching", 2.5f);
+        view.edgeFinalLine = new Material { name = "edgeFinalLine" };
+        view.edgeFinalEndCap = new Texture2D(32, 32);
+
+        var plain = Engine.CreatePrefab("DefaultVertex").AddComponent<DefaultVertexView>();
+        plain.openSprite = GameSprite("game_vertex", 128);
+        plain.openColor = Color.white;
+        view.DefaultVertexPrefab = plain.gameObject;
+
+        var flipping = Engine.CreatePrefab("FlippingVertex").AddComponent<FlippingVertexView>();
+        flipping.openSprite = GameSprite("game_vertexFlip", 128);
+        flipping.openColor = Color.white;
+        flipping.flipSprite = GameSprite("game_vertexFlipArrow", 128);
+        flipping.flipColor = Color.white;
+        view.FlippingVertexPrefab = flipping.gameObject;
+
+        graph.AddComponent<GraphAnalyticsData>();
+        graph.AddComponent<GameflowController>();
+        return graph;
+    }
+
+    /// <summary>
     /// The monster a finished level releases, with its dust and its sounds.
     /// </summary>
-    private static GameObject MonsterPrefab()
+    private static GameObject MonsterPrefab(string name)
     {
-        var monster = Engine.CreatePrefab("Monster").AddComponent<GameMonster>();
+        var monster = Engine.CreatePrefab(name).AddComponent<GameMonster>();
         monster.Dust1 = Engine.CreatePrefab("Dust1");
         monster.Dust2 = Engine.CreatePrefab("Dust2");
         monster.Dust3 = Engine.CreatePrefab("Dust3");

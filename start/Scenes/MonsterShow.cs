@@ -35,24 +35,8 @@ public static partial class SceneTable
     /// </summary>
     private static GameObject ShownMonsterPrefab()
     {
-        var prefab = Engine.CreatePrefab("ShownMonster");
+        var prefab = MonsterPrefab("ShownMonster");
         prefab.AddComponent<DestroyerChild>();
-        var monster = prefab.AddComponent<GameMonster>();
-        monster.Dust1 = Engine.CreatePrefab("Dust1");
-        monster.Dust2 = Engine.CreatePrefab("Dust2");
-        monster.Dust3 = Engine.CreatePrefab("Dust3");
-        monster.DustSound = AudioClip.Create("dust", 1.5f);
-        monster.MonsterReleasingSound = AudioClip.Create("monster_releasing", 2f);
-        monster.OnTap_Cat = AudioClip.Create("tap_cat", 1.2f);
-        monster.OnTap_MiniU = AudioClip.Create("tap_miniu", 1.2f);
-        monster.OnTap_Nut = AudioClip.Create("tap_nut", 1.2f);
-        monster.OnTap_OctopusFrog = AudioClip.Create("tap_octopusfrog", 1.2f);
-        monster.OnTap_OvalFormed = AudioClip.Create("tap_ovalformed", 1.2f);
-        monster.OnTap_Sun = AudioClip.Create("tap_sun", 1.2f);
-        monster.OnTap_Bird = AudioClip.Create("tap_bird", 1.2f);
-        monster.OnTap_Dolphin = AudioClip.Create("tap_dolphin", 1.2f);
-        monster.OnTap_Rabbit = AudioClip.Create("tap_rabbit", 1.2f);
-        monster.OnTap_SpheresFromed = AudioClip.Create("tap_spheresformed", 1.2f);
         return prefab;
     }
 }

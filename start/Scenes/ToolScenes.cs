@@ -15,27 +15,7 @@ public static partial class SceneTable
         MainCamera();
         new GameObject("EasyTouch").AddComponent<EasyTouch>();
 
-        var graph = new GameObject("Gameflow");
-        var view = graph.AddComponent<CharmedGraphView>();
-        view.TaskAppearing = AudioClip.Create("task_appearing", 1f);
-        view.GraphMatching = AudioClip.Create("graph_matching", 2.5f);
-        view.edgeFinalLine = new Material();
-        view.edgeFinalEndCap = new Texture2D(32, 32);
-
-        var plain = Engine.CreatePrefab("DefaultVertex").AddComponent<DefaultVertexView>();
-        plain.openSprite = GameSprite("game_vertex", 128);
-        plain.openColor = Color.white;
-        view.DefaultVertexPrefab = plain.gameObject;
-
-        var flipping = Engine.CreatePrefab("FlippingVertex").AddComponent<FlippingVertexView>();
-        flipping.openSprite = GameSprite("game_vertexFlip", 128);
-        flipping.openColor = Color.white;
-        flipping.flipSprite = GameSprite("game_vertexFlipArrow", 128);
-        flipping.flipColor = Color.white;
-        view.FlippingVertexPrefab = flipping.gameObject;
-
-        graph.AddComponent<GraphAnalyticsData>();
-        graph.AddComponent<GameflowController>();
+        GameflowObject();
     }
 
     /// <summary>
@@ -46,7 +26,7 @@ public static partial class SceneTable
         MainCamera();
 
         var viewer = new GameObject("Monsters").AddComponent<MonstersController>();
-        var monster = MonsterPrefab().GetComponent<GameMonster>();
+        var monster = MonsterPrefab("Monster").GetComponent<GameMonster>();
         viewer.MonsterPrefab = monster.gameObject;
         viewer.CurrentLevelID = 1;
         viewer.DustSound = monster.DustSound;
