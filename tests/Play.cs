@@ -12,6 +12,11 @@ using Xunit;
 /// </summary>
 public static class Play
 {
+    /// <summary>
+    /// Skips the comic with a tap, traces the rune and waits for the menu.
+    /// </summary>
+    public const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
+
     private static StringWriter _log;
 
     public static void Begin()

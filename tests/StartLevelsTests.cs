@@ -14,8 +14,7 @@ public class StartLevelsTests
     /// <summary>
     /// Skips the comic, traces the rune, waits for the menu and opens level 1.
     /// </summary>
-    private const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
-    private const string ToLevel1 = ToMenu + "\ntap -3.2 0.75\nwait 5";
+    private const string ToLevel1 = Play.ToMenu + "\ntap -3.2 0.75\nwait 5";
     private const string Next = "tap 3.04 -3.82\nwait 3";
 
     private static string Dump(string commands)
@@ -118,7 +117,7 @@ public class StartLevelsTests
         // The next run, with the same prefs.
         Engine.Reset();
         Program.Begin(SceneTable.FirstScene, false);
-        string menu = Dump(ToMenu);
+        string menu = Dump(Play.ToMenu);
         Assert.Contains("Menu/Level1 'anchor-fill'", menu);
         Assert.Contains("Menu/Level2/Glow 'fox-glow'", menu);
     }
@@ -160,7 +159,7 @@ public class StartLevelsTests
         Play.FromStart();
         string levels = Resources.Load<TextAsset>("levels").text;
         PlayerPrefs.SetString("LevelsData", levels.Replace("current", "finished").Replace("disabled", "finished"));
-        Play.Input(ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
         Assert.Contains("Graph analytics: graph 61 SetLevel", Play.Log);
 
         Solve();

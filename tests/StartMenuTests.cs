@@ -9,11 +9,6 @@ using Xunit;
 public class StartMenuTests
 {
     /// <summary>
-    /// Skips the comic, traces the rune and waits for the menu.
-    /// </summary>
-    private const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
-
-    /// <summary>
     /// Runs the commands and a dump; gives what they printed.
     /// </summary>
     private static string Dump(string commands)
@@ -68,7 +63,7 @@ public class StartMenuTests
     public void MenuPagesWithADragAndStopsAtItsEnds()
     {
         Play.FromStart();
-        Play.Input(ToMenu);
+        Play.Input(Play.ToMenu);
         string last = Dump("drag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1");
         Assert.Contains("Menu/Level21 'sun' at (-3.2, 0.75) alpha 1", last);
         Assert.DoesNotContain("Menu/Level11 ", last);
@@ -80,7 +75,7 @@ public class StartMenuTests
     public void OpenLevelStartsTheTransitionAndDisabledOneDoesNothing()
     {
         Play.FromStart();
-        Play.Input(ToMenu);
+        Play.Input(Play.ToMenu);
         string disabled = Dump("tap -1.6 0.75\nwait 1");
         Assert.DoesNotContain("LabelLoading1", disabled);
         Assert.Contains("Menu/Level2 'fox' at (-1.6, 0.75) alpha 1", disabled);
@@ -92,7 +87,7 @@ public class StartMenuTests
     public void DropDownMutesAndTheNextRunKeepsIt()
     {
         Play.FromStart();
-        Play.Input(ToMenu);
+        Play.Input(Play.ToMenu);
         Assert.Contains("dropdown_sound 'dropdown_soundOn'", Dump("tap 3.2 4.5\nwait 0.5"));
         Assert.Contains("dropdown_sound 'dropdown_soundOff'", Dump("tap 3.2 2.1"));
         Assert.Contains("dropdown_sound 'dropdown_soundOn'", Dump("tap 3.2 2.1"));
@@ -102,7 +97,7 @@ public class StartMenuTests
         // The next run, with the same prefs.
         Engine.Reset();
         Program.Begin(SceneTable.FirstScene, false);
-        Play.Input(ToMenu);
+        Play.Input(Play.ToMenu);
         Assert.Contains("dropdown_sound 'dropdown_soundOff'", Dump("tap 3.2 4.5\nwait 0.5"));
     }
 
@@ -110,7 +105,7 @@ public class StartMenuTests
     public void BackKeyOnTheMenuAsksToQuit()
     {
         Play.FromStart();
-        Play.Input(ToMenu + "\nkey escape\nwait 0.5\ngui No\nwait 0.5");
+        Play.Input(Play.ToMenu + "\nkey escape\nwait 0.5\ngui No\nwait 0.5");
         Assert.Contains("Analytics: LockScreenFail", Play.Log);
         Assert.Contains("Menu/Level11 'fox'", Dump("drag 2 0 -2 0 0.3\nwait 1"));
 

@@ -11,10 +11,6 @@ using Xunit;
 /// </summary>
 public class StartScreensTests
 {
-    /// <summary>
-    /// Skips the comic, traces the rune and waits for the menu.
-    /// </summary>
-    private const string ToMenu = "wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 7";
     private const string ToAbout = "tap 3.2 4.5\nwait 0.5\ntap 3.2 2.7\nwait 5";
     private const string ToGallery = "tap 3.2 4.5\nwait 0.5\ntap 3.2 3.3\nwait 7";
 
@@ -66,7 +62,7 @@ public class StartScreensTests
     public void AboutOpensFromTheDropDownItsButtonsOpenTheLinksAndALowFingerResetsProgress()
     {
         FromStartWith("finished", "finished", "current");
-        string about = Dump(ToMenu + "\n" + ToAbout);
+        string about = Dump(Play.ToMenu + "\n" + ToAbout);
         Assert.Contains("Analytics: EnteredScene AboutScene", about);
         Assert.Contains("AboutController/Solmerex 'about_btn_dratelio' at (0, 1.5) alpha 1", about);
         Assert.Contains("about_back", Line(about, "sounds"));
@@ -85,7 +81,7 @@ public class StartScreensTests
     public void GalleryShowsTheReleasedMonstersRepaintsTheNewOneAndATapPlaysAMonster()
     {
         FromStartWith("finished", "finished", "finished", "just_completed", "current");
-        string gallery = Dump(ToMenu + "\n" + ToGallery);
+        string gallery = Dump(Play.ToMenu + "\n" + ToGallery);
         Assert.Contains("Analytics: EnteredScene GalleryScene", gallery);
         Assert.Contains("GalleryController/gallery_back 'gallery_back' at (0, 0) alpha 1", gallery);
         Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm19_body' at (-3, 3."));
@@ -109,7 +105,7 @@ public class StartScreensTests
     public void ReleasedMonsterOpensFullSizeAndItsCloseButtonReturnsToTheGallery()
     {
         FromStartWith("finished", "current");
-        Play.Input(ToMenu + "\n" + ToGallery);
+        Play.Input(Play.ToMenu + "\n" + ToGallery);
         string show = Dump("tap -3 3.5\nwait 8");
         Assert.Contains("Analytics: OpenFullSizeMonsterPreview 19", show);
         Assert.Contains("ShownMonster(Clone)/Part: m1_", show);
@@ -126,7 +122,7 @@ public class StartScreensTests
     public void BossRepaintsTheWorldLightWithCongratulationsAndLaterGalleriesStayLight()
     {
         FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
-        Play.Input(ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
         SolvePuzzle();
         string congrats = Dump("wait 25");
         Assert.Contains("Analytics: RepaintWorld", congrats);
@@ -153,7 +149,7 @@ public class StartScreensTests
     public void BackKeyLeavesAboutAndTheGalleryForTheMenuAndTheMonsterForTheGallery()
     {
         FromStartWith("finished", "current");
-        Play.Input(ToMenu + "\n" + ToAbout);
+        Play.Input(Play.ToMenu + "\n" + ToAbout);
         Assert.Contains("Analytics: EnteredScene MainScene", Dump("key escape\nwait 5"));
         Play.Input(ToGallery);
         Assert.Contains("Analytics: EnteredScene MainScene", Dump("key escape\nwait 6"));
