@@ -8,6 +8,7 @@ public class CharmedGraphView : GraphView
     public GameObject FlippingVertexPrefab;
 
     private Transform _numbersParent;
+    private Dictionary<int, TextMesh> _numbers = new Dictionary<int, TextMesh>();
 
     private int _scenarioIndex = 0;
     private int _scenarioTotalSteps;
@@ -64,6 +65,7 @@ public class CharmedGraphView : GraphView
         {
             Destroy(_numbersParent.gameObject);
             _vertexNumbers.Clear();
+            _numbers.Clear();
         }
     }
 
@@ -98,13 +100,14 @@ public class CharmedGraphView : GraphView
     }
 
     /// <summary>
-    /// For the first vertex of a touch, this consumes its next step number. Otherwise it only
-    /// checks that numbers remain.
+    /// For the first vertex of a touch, this consumes its next step number and shows it on the
+    /// vertex. Otherwise it only checks that numbers remain.
     /// </summary>
     protected override bool IsVertexStillUsed(int vertexID, bool isFirst)
     {
         if (isFirst && _vertexNumbers[vertexID].Count > 0)
         {
+            ShowNumber(vertexID);
             _vertexNumbers[vertexID].RemoveAt(0);
             return true;
         }
@@ -139,14 +142,34 @@ public class CharmedGraphView : GraphView
     }
 
     /// <summary>
-    /// Drops the first pending step number from every vertex.
+    /// Shows the first pending step number of every vertex, then drops it.
     /// </summary>
     protected void ShowStartingNumbers()
     {
         foreach (int i in _vertexNumbers.Keys)
         {
+            ShowNumber(i);
             _vertexNumbers[i].RemoveAt(0);
         }
+    }
+
+    /// <summary>
+    /// Writes the vertex's next step number in its text under the Numbers container, made at the
+    /// vertex the first time.
+    /// </summary>
+    private void ShowNumber(int vertexID)
+    {
+        TextMesh number;
+        if (!_numbers.TryGetValue(vertexID, out number))
+        {
+            GameObject numberObject = new GameObject("number " + vertexID);
+            numberObject.transform.parent = _numbersParent;
+            numberObject.transform.position = _vertices[vertexID].cachedTransform.position;
+            number = numberObject.AddComponent<TextMesh>();
+            number.font = NumbersFont;
+            _numbers.Add(vertexID, number);
+        }
+        number.text = _vertexNumbers[vertexID][0].ToString();
     }
 
 }

@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The input commands of a run: fingers at world points of the main camera, the back key, the
-/// debug panels' buttons, waiting, and a dump of what would be on screen.
+/// debug panels' buttons, waiting, and a dump of what would be on screen. A line that cannot be
+/// carried out prints a line saying so, and the run goes on.
 /// </summary>
 public static class Commands
 {
@@ -14,7 +15,24 @@ public static class Commands
         string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#"))
             return;
+        if ((words[0] == "move" || words[0] == "up") && Engine.Fingers.Count == 0)
+        {
+            Console.WriteLine("No finger is down: " + line);
+            return;
+        }
 
+        try
+        {
+            Carry(words, line);
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+        {
+            Console.WriteLine("Cannot carry out: " + line);
+        }
+    }
+
+    private static void Carry(string[] words, string line)
+    {
         switch (words[0])
         {
             case "wait":
@@ -33,7 +51,7 @@ public static class Commands
                 Engine.Step();
                 break;
             case "tap":
-                Run("down " + words[1] + " " + words[2]);
+                Carry(new[] { "down", words[1], words[2] }, line);
                 Run("up");
                 break;
             case "drag":
@@ -103,6 +121,23 @@ public static class Commands
                 PathOf(renderer.transform), renderer.sprite.name, position.x, position.y,
                 renderer.color.a, renderer.sortingLayerName, renderer.sortingOrder));
         }
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+        {
+            Vector3 position = text.transform.position;
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "text {0} '{1}' at ({2:0.##}, {3:0.##})",
+                PathOf(text.transform), text.text, position.x, position.y));
+        }
+        foreach (var line in UnityEngine.Object.FindObjectsOfType<LineRenderer>())
+        {
+            if (!line.enabled || line.positionCount == 0)
+                continue;
+            Vector3 from = line.GetPosition(0);
+            Vector3 to = line.GetPosition(line.positionCount - 1);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "line {0} from ({1:0.##}, {2:0.##}) to ({3:0.##}, {4:0.##})",
+                PathOf(line.transform), from.x, from.y, to.x, to.y));
+        }
+        foreach (string drawn in Engine.GuiDrawn)
+            Console.WriteLine("gui " + drawn.Replace("\r", "").Replace('\n', ' '));
         Console.WriteLine("scenes " + string.Join(", ", Engine.LoadedScenes));
         var sounds = UnityEngine.Object.FindObjectsOfType<AudioSource>()
             .Where(source => source.isPlaying && source.clip != null)

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +54,36 @@ public static class Play
     {
         foreach (string line in commands.Split('\n'))
             Commands.Run(line);
+    }
+
+    /// <summary>
+    /// Runs the commands, then a dump; what they printed.
+    /// </summary>
+    public static string Dump(string commands)
+    {
+        int start = Log.Length;
+        Input(commands + "\ndump");
+        return Log.Substring(start);
+    }
+
+    /// <summary>
+    /// Traces the puzzle as a player reads it: a finger down on the vertex numbered 1, then, with a
+    /// dump while it is down, on to the vertex that shows the next number, then up.
+    /// </summary>
+    public static void Solve()
+    {
+        for (int step = 1; Numbers(Dump("")).TryGetValue(step.ToString(), out string at); step++)
+            Input((step == 1 ? "down " : "move ") + at);
+        Input("up");
+    }
+
+    /// <summary>
+    /// The numbers that a dump shows, each with its place as "X Y".
+    /// </summary>
+    public static Dictionary<string, string> Numbers(string dump)
+    {
+        return Regex.Matches(dump, "text [^'\\n]+ '(\\d+)' at \\((\\S+), (\\S+)\\)")
+            .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value + " " + m.Groups[3].Value);
     }
 
     public static string Log

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,36 +17,12 @@ public class StartLevelsTests
 
     private static string Dump(string commands)
     {
-        int start = Play.Log.Length;
-        Play.Input(commands + "\ndump");
-        return Play.Log.Substring(start);
-    }
-
-    /// <summary>
-    /// The vertices' numbers are not drawn, so the order is read from the puzzle's view.
-    /// </summary>
-    private static List<int> Trail()
-    {
-        var view = Object.FindObjectOfType<CharmedGraphView>();
-        return (List<int>)typeof(CharmedGraphView).GetField("_scenario", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-    }
-
-    /// <summary>
-    /// One finger down on the first vertex, then on to each of the others, then up.
-    /// </summary>
-    private static string Stroke(IEnumerable<int> vertexIDs)
-    {
-        var commands = vertexIDs.Select((id, i) =>
-        {
-            Vector3 p = GameObject.Find("vertex " + id).transform.position;
-            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", i == 0 ? "down" : "move", p.x, p.y);
-        });
-        return string.Join("\n", commands) + "\nup";
+        return Play.Dump(commands);
     }
 
     private static void Solve()
     {
-        Play.Input(Stroke(Trail()));
+        Play.Solve();
     }
 
     /// <summary>
@@ -69,16 +43,20 @@ public class StartLevelsTests
     public void StrokeInNumberOrderSolvesThePuzzleAndALiftedOneStartsOver()
     {
         Play.FromStart();
-        Play.Input(ToLevel1);
-        List<int> trail = Trail();
-        int stray = new[] { 1, 2, 3, 4 }.First(id => id != trail[1] && id != trail[2]);
+        Dictionary<string, string> start = Play.Numbers(Dump(ToLevel1));
+        Assert.Equal(new[] { "1", "2", "3", "4" }, start.Keys.OrderBy(n => n));
 
-        Play.Input(Stroke(new[] { trail[0], trail[1], stray }).Replace("\nup", ""));
-        Assert.Single(Object.FindObjectsOfType<FinalEdgeView>());
-        Play.Input("up\nwait 0.5");
-        Assert.Contains("Graph analytics: graph 1 Failure after", Play.Log);
+        // The vertex of step 2 is the one of step 5: left, it shows 5; the one of step 1 is out of order.
+        string drawing = Dump("down " + start["1"] + "\nmove " + start["2"] + "\nmove " + start["3"]);
+        Assert.Equal(new[] { "1", "3", "4", "5" }, Play.Numbers(drawing).Keys.OrderBy(n => n));
+        Assert.Contains("line Gameflow/Temporary Line from (" + start["3"].Replace(" ", ", ") + ")", drawing);
+        Play.Input("move " + start["1"]);
+        Assert.Equal(2, Object.FindObjectsOfType<FinalEdgeView>().Length);
+        string lifted = Dump("up\nwait 0.5");
+        Assert.Contains("Graph analytics: graph 1 Failure after", lifted);
         Assert.Empty(Object.FindObjectsOfType<FinalEdgeView>());
         Assert.All(Object.FindObjectsOfType<VertexView>(), v => Assert.Equal(VertexView.States.Open, v.state));
+        Assert.Equal(new[] { "1", "2", "3", "4" }, Play.Numbers(lifted).Keys.OrderBy(n => n));
 
         Solve();
         Assert.Contains("Graph completion: graph 1 solved", Play.Log);

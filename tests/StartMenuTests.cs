@@ -48,7 +48,16 @@ public class StartMenuTests
     public void RuneLeadsThroughMagicAndBlackHoleToTheMenu()
     {
         Play.FromStart();
-        Assert.Contains("MagicStar 'splash_magicDot'", Dump("wait 3\ntap 0 0\nwait 4\ndrag 0 -0.63 0 -2.03 0.5\nwait 0.5"));
+        // Lines that the start cannot carry out are reported, and the run goes on.
+        string held = Dump("move 1 1\nwait x\nwait 3\ntap 0 0\nwait 4\ndown 0 -0.63\nmove 0 -1.3");
+        Assert.Contains("No finger is down: move 1 1", held);
+        Assert.Contains("Cannot carry out: wait x", held);
+        Assert.Contains("line Rune(Clone)/CustomLine from (0, -0.63) to (0, -1.3)", held);
+        // A stroke let go half way is dropped.
+        string dropped = Dump("up\nwait 0.5");
+        Assert.DoesNotContain("line Rune(Clone)", dropped);
+        Assert.DoesNotContain("MagicStar", dropped);
+        Assert.Contains("MagicStar 'splash_magicDot'", Dump("drag 0 -0.63 0 -2.03 0.5\nwait 0.5"));
         string blackHole = Dump("wait 2");
         Assert.Contains("BlackHole(Clone)/Hole/Circle 'splash_blackCircle'", blackHole);
         Assert.Contains("blackhole_falling", blackHole);
@@ -105,7 +114,9 @@ public class StartMenuTests
     public void BackKeyOnTheMenuAsksToQuit()
     {
         Play.FromStart();
-        Play.Input(Play.ToMenu + "\nkey escape\nwait 0.5\ngui No\nwait 0.5");
+        string dialog = Dump(Play.ToMenu + "\nkey escape\nwait 0.5");
+        Assert.Contains("gui label 'Are you sure you want to quit?'\ngui button 'Yes'\ngui button 'No'", dialog.Replace("\r", ""));
+        Assert.DoesNotContain("gui ", Dump("gui No\nwait 0.5"));
         Assert.Contains("Analytics: LockScreenFail", Play.Log);
         Assert.Contains("Menu/Level11 'fox'", Dump("drag 2 0 -2 0 0.3\nwait 1"));
 

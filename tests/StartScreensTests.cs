@@ -37,20 +37,6 @@ public class StartScreensTests
     }
 
     /// <summary>
-    /// One finger through the boss puzzle's vertices in their order, read from the puzzle's view.
-    /// </summary>
-    private static void SolvePuzzle()
-    {
-        var view = Object.FindObjectOfType<CharmedGraphView>();
-        var trail = (List<int>)typeof(CharmedGraphView).GetField("_scenario", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-        Play.Input(string.Join("\n", trail.Select((id, i) =>
-        {
-            Vector3 p = GameObject.Find("vertex " + id).transform.position;
-            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", i == 0 ? "down" : "move", p.x, p.y);
-        })) + "\nup");
-    }
-
-    /// <summary>
     /// The first printed line that holds the fragment, which must be there.
     /// </summary>
     private static string Line(string dump, string fragment)
@@ -123,7 +109,7 @@ public class StartScreensTests
     {
         FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
         Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
-        SolvePuzzle();
+        Play.Solve();
         string congrats = Dump("wait 25");
         Assert.Contains("Analytics: RepaintWorld", congrats);
         Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", congrats);

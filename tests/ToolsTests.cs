@@ -23,8 +23,11 @@ public class ToolsTests
     public void GameflowToolAsksForRatingAfterASolveThenMovesOn()
     {
         Play.FromStart(SceneTable.GameflowTool);
-        // Graph 1 in one stroke, in the order the seeded scenario asks for: vertex 3, 1, 2, 3, 4.
-        Play.Input("wait 0.5\ndown 0 0.5\nmove -1.71 3.06\nmove 1.71 3.06\nmove 0 0.5\nmove 0 -2.06\nup\nwait 3");
+        string panel = Play.Dump("wait 0.5");
+        Assert.Contains("gui button 'give up'", panel);
+        Assert.Contains("gui label 'Graph #1, unsolved", panel);
+        Play.Solve();
+        Play.Input("wait 3");
         Assert.Contains("graph 1 Success", Play.Log);
 
         Play.Input("gui next\ngui difficulty\ngui easy\ngui rate\ngui ★★★");

@@ -55,6 +55,7 @@ public static partial class SceneTable
         view.GraphMatching = AudioClip.Create("graph_matching", 2.5f);
         view.edgeFinalLine = new Material { name = "edgeFinalLine" };
         view.edgeFinalEndCap = new Texture2D(32, 32);
+        view.NumbersFont = new Font { name = "NumbersFont" };
 
         var plain = Engine.CreatePrefab("DefaultVertex").AddComponent<DefaultVertexView>();
         plain.openSprite = GameSprite("game_vertex", 128);

@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         public static readonly List<Vector2> Fingers = new List<Vector2>();
+        // The labels and buttons that OnGUI drew in the last frame, in order.
+        public static readonly List<string> GuiDrawn = new List<string>();
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static double Clock;
@@ -86,6 +88,7 @@ namespace UnityEngine
             KeysNow.Clear();
             _guiNext.Clear();
             GuiNow.Clear();
+            GuiDrawn.Clear();
             Fingers.Clear();
             _building = 0;
             Clock = 0;
@@ -139,6 +142,7 @@ namespace UnityEngine
             {
                 Guard((Action)handler);
             }
+            GuiDrawn.Clear();
             SendToStarted(scripts, "OnGUI");
             EndOfFrame();
         }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode UnityEngine.GUI, GUISkin, GUIStyle, GUIStyleState and TextAnchor: nothing is
-// drawn; a button answers true once in the frame after Engine.PressGui named its label.
+// drawn; each label and button of a frame is listed in Engine.GuiDrawn, and a button answers true once in the frame
+// after Engine.PressGui named its label.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,6 +16,7 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text)
         {
+            Engine.GuiDrawn.Add("button '" + text + "'");
             return Engine.GuiNow.Remove(text);
         }
 
@@ -25,6 +27,7 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            Engine.GuiDrawn.Add("label '" + text + "'");
         }
     }
 

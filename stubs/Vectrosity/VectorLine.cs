@@ -1,5 +1,6 @@
 // Stand-in for Vectrosity's VectorLine, LineType and EndCap: a line keeps its points, material, width, colour,
-// sorting layer and end cap, with a GameObject made for it; nothing is rendered.
+// sorting layer and end cap, with a GameObject made for it; Draw3D hands its points to a LineRenderer on that object,
+// so the line shows as the engine's lines do. Nothing is rendered.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -47,8 +48,6 @@ namespace Vectrosity
         public string name { get; set; }
         // The caller's array itself, as the library keeps it: changing an element and calling Draw3D moves the line.
         public Vector3[] points3 { get; private set; }
-        // The points as the last Draw3D left them on screen.
-        public Vector3[] drawnPoints { get; private set; }
         public Material material { get; set; }
         public float lineWidth { get; set; }
         public LineType lineType { get; private set; }
@@ -74,7 +73,16 @@ namespace Vectrosity
 
         public void Draw3D()
         {
-            drawnPoints = (Vector3[])points3.Clone();
+            LineRenderer drawn = vectorObject.GetComponent<LineRenderer>();
+            if (drawn == null)
+            {
+                drawn = vectorObject.AddComponent<LineRenderer>();
+            }
+            drawn.SetVertexCount(points3.Length);
+            for (int i = 0; i < points3.Length; i++)
+            {
+                drawn.SetPosition(i, points3[i]);
+            }
         }
 
         public void Resize(Vector3[] newPoints)
