@@ -86,8 +86,6 @@ public class ComicsConstroller : MonoBehaviour
     void On_TouchStart(Gesture gesture)
     {
         SkipComics();
-        // Unsubscribing after the first touch means later touches cannot restart ShowMenu.
-        EasyTouch.On_TouchStart -= On_TouchStart;
     }
 
     IEnumerator ShowFirstPicureWithDelay() {
@@ -125,6 +123,9 @@ public class ComicsConstroller : MonoBehaviour
 
     IEnumerator ShowMenu()
     {
+      // Unsubscribed on the way to the menu, skipped or not, so no later touch restarts ShowMenu.
+      EasyTouch.On_TouchStart -= On_TouchStart;
+
       // The watched share is time since Start over the 39 second total, clamped to 0..1. A skip at
       // 19.5 s reports 0.5, and the extra first second of delay pushes a full watch over 1, so it
       // reports 1.

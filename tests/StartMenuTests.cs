@@ -30,8 +30,11 @@ public class StartMenuTests
         Assert.Contains("scenes ComicsScene" + Environment.NewLine, comics);
         Assert.Contains("ComicsController/Blured_4 'comics_4_blured'", comics);
 
-        string rune = Dump("wait 44");
+        // Taps after the comic's natural end do not load the menu again.
+        string rune = Dump("wait 40.4\ntap 0 0\nwait 1\ntap 0 0\nwait 2.6");
         Assert.Contains("Analytics: ComicsExitAt 1", rune);
+        Assert.Single(rune.Split('\n'), line => line.Contains("EnteredScene MainScene"));
+        Assert.Contains("scenes ComicsScene, MainScene" + Environment.NewLine, rune);
         Assert.Contains("Rune(Clone)/VERTEX2/For scaling/Dot2 'game_dot'", rune);
     }
 
