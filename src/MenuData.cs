@@ -163,9 +163,9 @@ public class MenuData : Singleton<MenuData>
 
 	public MenuElementState LevelState(int levelID)
 	{
-		// Ids above the level count report Finished. Lower ids must exist as keys or the indexer
-		// throws.
-		return (levelID <= CountOfLevels)? _menuElements[levelID].State: MenuElementState.Finished;
+		// Ids above the level count (the boss level) report Finished once the boss level is open,
+		// Disabled before. Lower ids must exist as keys or the indexer throws.
+		return (levelID <= CountOfLevels)? _menuElements[levelID].State: (IsBossLevelAvaliable()? MenuElementState.Finished: MenuElementState.Disabled);
 	}
 
 	public void MarkLevel(int levelID, MenuElementState state, bool writeData=true)
