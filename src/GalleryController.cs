@@ -189,12 +189,6 @@ public class GalleryController : MonoBehaviour
 			ShowBlinks();
 		}
 
-		// Repaints on arrival when the boss is done and no level was just completed, unless the
-		// gallery is already light.
-		if (!_isLightGallery && Singleton<MenuData>.Instance.IsBossCompleted() && Singleton<MenuData>.Instance.JustCompletedLevels().Count == 0)
-		{
-			RepaintGallery();
-		}
 		// Happy music plays only under the same condition that selects the light gallery.
 		if (Singleton<MenuData>.Instance.IsGameCompleted && !IsRepaintingNeeded)
 		{
@@ -203,6 +197,12 @@ public class GalleryController : MonoBehaviour
 		else
 		{
 			Singleton<AudioController>.Instance.PlayBackgroundMusic(GalleryBackSound);
+		}
+		// Repaints on arrival when the boss is done and no level was just completed, unless the
+		// gallery is already light. The repaint's happy music then replaces the music chosen above.
+		if (!_isLightGallery && Singleton<MenuData>.Instance.IsBossCompleted() && Singleton<MenuData>.Instance.JustCompletedLevels().Count == 0)
+		{
+			RepaintGallery();
 		}
 		MonsterManager.UpdateMonsters();
 	}

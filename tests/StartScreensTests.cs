@@ -128,6 +128,9 @@ public class StartScreensTests
         Assert.Contains("Analytics: RepaintWorld", congrats);
         Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", congrats);
         Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", congrats);
+        // With every level finished, as a gallery visit before the boss leaves them, the repaint
+        // starts on arrival and its music stays.
+        Assert.Contains("main_happy", Line(congrats, "sounds"));
         Assert.Contains("WorldSky/Helper 'world_sky_1' at (0, 0) alpha 1", congrats);
         Assert.Contains("alpha 0", Line(congrats, "Fog/fog_1"));
         Assert.Contains("/Helper 'light_bat1_", congrats);
