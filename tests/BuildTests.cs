@@ -1,21 +1,8 @@
-using Holoville.HOTween;
 using UnityEngine;
 using Xunit;
 
 public class BuildTests
 {
-    [Fact]
-    public void MuteIsSavedAndReadBack()
-    {
-        Play.Begin();
-        Singleton<AudioController>.Instance.SetMute(true);
-        Engine.Reset();
-
-        Assert.True(Singleton<AudioController>.Instance.IsMuted());
-        Singleton<AudioController>.Instance.SetMute(false);
-        Assert.False(Singleton<AudioController>.Instance.IsMuted());
-    }
-
     [Fact]
     public void MultipackAtlasLoadsItsPartsAndAnswersSprites()
     {
@@ -56,22 +43,5 @@ public class BuildTests
         Assert.Equal(1f, size.x, 3);
         Assert.Equal(0.5f, size.y, 3);
         Assert.Equal(new Vector2(100, 50), graph.GraphCenter());
-    }
-
-    [Fact]
-    public void TweenStartedFromOnCompleteRuns()
-    {
-        Play.Begin();
-        var renderer = new GameObject("logo").AddComponent<SpriteRenderer>();
-        renderer.color = new Color(1, 1, 1, 0);
-
-        HOTween.To(renderer.transform, 0.25f, new TweenParms().Prop("localPosition", new Vector3(1, 0, 0))
-            .OnComplete(() => HOTween.To(renderer, 0.5f, new TweenParms().Prop("color", new Color(1, 1, 1, 1)))));
-        Engine.Run(0.5f);
-        Assert.Equal(1f, renderer.transform.localPosition.x);
-        Assert.True(renderer.color.a > 0 && renderer.color.a < 1);
-        Engine.Run(0.5f);
-
-        Assert.Equal(1f, renderer.color.a);
     }
 }

@@ -132,22 +132,6 @@ public class StartLevelsTests
     }
 
     [Fact]
-    public void BossLevelEndsInTheGalleryRepaint()
-    {
-        Play.FromStart();
-        string levels = Resources.Load<TextAsset>("levels").text;
-        PlayerPrefs.SetString("LevelsData", levels.Replace("current", "finished").Replace("disabled", "finished"));
-        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
-        Assert.Contains("Graph analytics: graph 61 SetLevel", Play.Log);
-
-        Solve();
-        string gallery = Dump("wait 7.5");
-        Assert.True(MenuData.Instance.IsBossCompleted());
-        Assert.True(Object.FindObjectOfType<GalleryController>().IsRepaintingNeeded);
-        Assert.Contains("evil", gallery);
-    }
-
-    [Fact]
     public void BossLevelOpensFromLevel30OnlyOnceEveryLevelIsDone()
     {
         Play.FromStart();

@@ -88,7 +88,8 @@ public class StartMenuTests
     {
         Play.FromStart();
         Play.Input(Play.ToMenu);
-        string disabled = Dump("tap -1.6 0.75\nwait 1");
+        // A disabled level, and a tap just above the open level's icon that misses it.
+        string disabled = Dump("tap -1.6 0.75\nwait 1\ntap -3.2 1.2\nwait 1");
         Assert.DoesNotContain("LabelLoading1", disabled);
         Assert.Contains("Menu/Level2 'fox' at (-1.6, 0.75) alpha 1", disabled);
 

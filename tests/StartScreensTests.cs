@@ -110,7 +110,8 @@ public class StartScreensTests
         FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
         Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
         Play.Solve();
-        string congrats = Dump("wait 25");
+        Assert.Contains("evil", Line(Dump("wait 7.5"), "sounds"));
+        string congrats = Dump("wait 17.5");
         Assert.Contains("Analytics: RepaintWorld", congrats);
         Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", congrats);
         Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", congrats);

@@ -57,7 +57,6 @@ namespace UnityEngine
         public static string AssetsPath
         {
             get { return _assetsPath ??= FindAssets(Directory.GetCurrentDirectory()) ?? FindAssets(AppContext.BaseDirectory) ?? Path.GetFullPath("Assets"); }
-            set { _assetsPath = value; }
         }
 
         public static string PrefsFolder

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.LineRenderer: holds the line's widths, colours and points.
+// Stand-in for Unity's UnityEngine.LineRenderer: holds the line's points; widths and colours are taken and not kept,
+// as nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,22 +8,14 @@ namespace UnityEngine
     {
         private readonly List<Vector3> _positions = new List<Vector3>();
 
-        public float startWidth { get; private set; } = 1f;
-        public float endWidth { get; private set; } = 1f;
-        public Color startColor { get; private set; } = Color.white;
-        public Color endColor { get; private set; } = Color.white;
         public int positionCount { get { return _positions.Count; } }
 
         public void SetWidth(float start, float end)
         {
-            startWidth = start;
-            endWidth = end;
         }
 
         public void SetColors(Color start, Color end)
         {
-            startColor = start;
-            endColor = end;
         }
 
         public void SetVertexCount(int count)

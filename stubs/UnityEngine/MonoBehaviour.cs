@@ -45,10 +45,5 @@ namespace UnityEngine
         {
             Engine.StopRoutines(this, co => true);
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

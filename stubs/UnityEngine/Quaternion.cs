@@ -16,8 +16,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
         // Degrees; turns about z first, then x, then y, as in the engine.
         public static Quaternion Euler(float x, float y, float z)
         {

@@ -1,6 +1,6 @@
-// Stand-in for Vectrosity's VectorLine, LineType and EndCap: a line keeps its points, material, width, colour,
-// sorting layer and end cap, with a GameObject made for it; Draw3D hands its points to a LineRenderer on that object,
-// so the line shows as the engine's lines do. Nothing is rendered.
+// Stand-in for Vectrosity's VectorLine, LineType and EndCap: a line keeps its points, material, width, sorting
+// layer and end cap (by the name it was set up under), with a GameObject made for it; Draw3D hands its points to a
+// LineRenderer on that object, so the line shows as the engine's lines do. Nothing is rendered.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,16 +18,11 @@ namespace Vectrosity
 
     public class VectorLine
     {
-        private sealed class EndCapInfo
-        {
-            public EndCap capType;
-            public Material material;
-            public Texture2D texture;
-        }
-
-        private static readonly Dictionary<string, EndCapInfo> _endCaps = new Dictionary<string, EndCapInfo>();
+        private static readonly HashSet<string> _endCaps = new HashSet<string>();
 
         private string _endCap;
+        // The caller's array itself, as the library keeps it: changing an element and calling Draw3D moves the line.
+        private Vector3[] _points;
 
         static VectorLine()
         {
@@ -36,22 +31,14 @@ namespace Vectrosity
 
         public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType)
         {
-            this.name = name;
-            points3 = points;
+            _points = points;
             this.material = material;
             lineWidth = width;
-            this.lineType = lineType;
-            color = Color.white;
             vectorObject = new GameObject(name);
         }
 
-        public string name { get; set; }
-        // The caller's array itself, as the library keeps it: changing an element and calling Draw3D moves the line.
-        public Vector3[] points3 { get; private set; }
         public Material material { get; set; }
         public float lineWidth { get; set; }
-        public LineType lineType { get; private set; }
-        public Color color { get; set; }
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
         public GameObject vectorObject { get; private set; }
@@ -62,7 +49,7 @@ namespace Vectrosity
             get { return _endCap; }
             set
             {
-                if (!string.IsNullOrEmpty(value) && !_endCaps.ContainsKey(value))
+                if (!string.IsNullOrEmpty(value) && !_endCaps.Contains(value))
                 {
                     Debug.LogError("VectorLine: end cap \"" + value + "\" is not set up");
                     return;
@@ -78,21 +65,21 @@ namespace Vectrosity
             {
                 drawn = vectorObject.AddComponent<LineRenderer>();
             }
-            drawn.SetVertexCount(points3.Length);
-            for (int i = 0; i < points3.Length; i++)
+            drawn.SetVertexCount(_points.Length);
+            for (int i = 0; i < _points.Length; i++)
             {
-                drawn.SetPosition(i, points3[i]);
+                drawn.SetPosition(i, _points[i]);
             }
         }
 
         public void Resize(Vector3[] newPoints)
         {
-            points3 = newPoints;
+            _points = newPoints;
         }
 
         public static void SetEndCap(string name, EndCap capType, Material material, Texture2D texture)
         {
-            _endCaps[name] = new EndCapInfo { capType = capType, material = material, texture = texture };
+            _endCaps.Add(name);
         }
 
         public static void RemoveEndCap(string name)
