@@ -64,7 +64,11 @@ public class StartMenuTests
     {
         Play.FromStart();
         Play.Input(Play.ToMenu);
-        string last = Dump("drag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1");
+        // The strip pages with the menu from (0, 0), its far layer by half as much.
+        string second = Dump("drag 2 0 -2 0 0.3\nwait 1");
+        Assert.Contains("Dynamic/castle(root)/castle(Clone) 'world_castle' at (-7.77, 0)", second);
+        Assert.Contains("Dynamic/mountains(root)/mountains(Clone) 'world_mountains' at (-3.89, 0)", second);
+        string last = Dump("drag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1");
         Assert.Contains("Menu/Level21 'sun' at (-3.2, 0.75) alpha 1", last);
         Assert.DoesNotContain("Menu/Level11 ", last);
 

@@ -3,8 +3,9 @@ using UnityEngine;
 public static partial class SceneTable
 {
     /// <summary>
-    /// The menu: its controller and music, the level buttons, and the world layer that pages with
-    /// them, held still until the menu opens. Each goes when a later scene takes over.
+    /// The menu: its controller and music, the level buttons, and the world strip that pages with
+    /// them in parallax (the castle is its root layer), held still until the menu opens. Each goes
+    /// when a later scene takes over.
     /// </summary>
     private static void BuildMainScene()
     {
@@ -25,6 +26,19 @@ public static partial class SceneTable
         dynamic.AddComponent<BackgroundLayer>();
         dynamic.AddComponent<GridScroll>().BlockDrag = true;
         dynamic.AddComponent<DestroyerChild>();
-        Place("castle", dynamic).AddComponent<ScrollTarget>();
+        StripLayer("mountains", dynamic, 0.5f, -9);
+        StripLayer("castle", dynamic, 1f, -8);
+    }
+
+    /// <summary>
+    /// A layer of the strip: its picture from the Background atlas, moved by the pages times its
+    /// parallax factor.
+    /// </summary>
+    private static void StripLayer(string name, GameObject dynamic, float paralaxFactor, int order)
+    {
+        var layer = Place(name, dynamic);
+        layer.AddComponent<SpriteRenderer>().sortingOrder = order;
+        layer.AddComponent<SpriteSetter>().SpriteName = "world_" + name + ".png";
+        layer.AddComponent<ScrollTarget>().ParalaxFactor = paralaxFactor;
     }
 }
