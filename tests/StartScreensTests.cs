@@ -89,9 +89,10 @@ public class StartScreensTests
         Assert.Contains("alpha 1", Line(gallery, "Dark/Monster/Body 'm41_body_dark' at (3, 3."));
         Assert.DoesNotContain("'m41_body'", gallery);
 
-        Play.Input("wait 4");
+        string repainted = Dump("wait 4");
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(4));
-        Assert.Contains("Normal/Monster/Body 'm12_body'", Dump(""));
+        Assert.Contains("alpha 1 ", Line(repainted, "Normal/Monster/Body 'm12_body'"));
+        Assert.Contains("alpha 0 ", Line(repainted, "Dark/Monster/Body 'm12_body_dark'"));
 
         var tapped = Object.FindObjectsOfType<GalleryMonster>().First(m => m.ID == 41).GetComponent<Animator>();
         string tap = Dump("tap 3 3.5");

@@ -55,7 +55,8 @@ public static partial class SceneTable
     /// <summary>
     /// A gallery monster: the dark and the repainted (normal) figure, each with its animator and
     /// the handler of its clip's events, the magic of the repaint, the highlights, and the eye
-    /// prefab. The clips hold the events the scripts wait for; each starts on its parameter.
+    /// prefab. The clips hold the events the scripts wait for; each starts on its parameter. The
+    /// repaint cross-fades the dark figure's body and eye out and the normal one's in.
     /// </summary>
     private static GameObject GalleryMonsterPrefab()
     {
@@ -64,8 +65,8 @@ public static partial class SceneTable
         monster.AddComponent<Animator>().clips.Add(ClipOn("Tap", 1f, At(1f, "OnTapAnimationEnded")));
 
         var dark = Place("Monster", Place("Dark", monster));
-        dark.AddComponent<Animator>().clips.Add(ClipOn("NeedScaringAnimation", 1.5f,
-            At(0.5f, "NeedMagicForRepainting"), At(1.5f, "OnDarkAnimationEnded")));
+        dark.AddComponent<Animator>().clips.Add(Fading(ClipOn("NeedScaringAnimation", 1.5f,
+            At(0.5f, "NeedMagicForRepainting"), At(1.5f, "OnDarkAnimationEnded")), 1f, 0f));
         dark.AddComponent<DarkEventHandler>();
         var magic = Place("Magic", dark);
         magic.AddComponent<Animator>().clips.Add(ClipOn("NeedMagicAnimation", 0.8f,
@@ -74,8 +75,8 @@ public static partial class SceneTable
         Place("Body", dark).AddComponent<SpriteRenderer>();
 
         var normal = Place("Monster", Place("Normal", monster));
-        normal.AddComponent<Animator>().clips.Add(ClipOn("NeedNormalScaringAnimation", 1.5f,
-            At(1.5f, "OnNormalAnimationEnded")));
+        normal.AddComponent<Animator>().clips.Add(Fading(ClipOn("NeedNormalScaringAnimation", 1.5f,
+            At(1.5f, "OnNormalAnimationEnded")), 0f, 1f));
         normal.AddComponent<NormalEventHandler>();
         Place("Body", normal).AddComponent<SpriteRenderer>();
 
@@ -93,6 +94,19 @@ public static partial class SceneTable
         eye.AddComponent<EyesEventHandler>();
         galleryMonster.EyePrefab = eye;
         return monster;
+    }
+
+    /// <summary>
+    /// The clip, fading the body of its figure and the eye that Init puts beside it (a clone of the
+    /// eye prefab) from one alpha to the other.
+    /// </summary>
+    private static AnimationClip Fading(AnimationClip clip, float from, float to)
+    {
+        foreach (string path in new[] { "Body", "GalleryEye(Clone)" })
+        {
+            clip.alphaCurves.Add(new AnimationClip.AlphaCurve { path = path, from = from, to = to });
+        }
+        return clip;
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
-// Stand-in for Unity's UnityEngine.AnimationClip (the clip asset): a length, a loop flag, timed events, and the
-// animator parameter condition that starts it (empty: the default clip; "Name": bool Name set true; "Name=3":
-// int/float Name set to 3).
+// Stand-in for Unity's UnityEngine.AnimationClip (the clip asset): a length, a loop flag, timed events, the alpha
+// curves it plays over its length (the sprite of the child at a path under the animator's object, from one alpha to
+// another), and the animator parameter condition that starts it (empty: the default clip; "Name": bool Name set
+// true; "Name=3": int/float Name set to 3).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,5 +12,13 @@ namespace UnityEngine
         public bool loop;
         public string condition;
         public List<AnimationEvent> events = new List<AnimationEvent>();
+        public List<AlphaCurve> alphaCurves = new List<AlphaCurve>();
+
+        public sealed class AlphaCurve
+        {
+            public string path;
+            public float from;
+            public float to;
+        }
     }
 }

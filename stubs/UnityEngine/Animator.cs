@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Animator: keeps its parameters and plays clips (see AnimationClip) chosen by
-// them; a playing clip sends its events as messages to its game object. Nothing is drawn.
+// them; a playing clip sets the alpha of its curves' sprites each frame and sends its events as messages to its
+// game object.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -85,6 +86,7 @@ namespace UnityEngine
             float from = s.Time;
             float to = from + Time.deltaTime;
             s.Time = to;
+            Apply(clip, to);
             if (to < clip.length)
             {
                 Fire(clip, play, from, to);
@@ -120,6 +122,22 @@ namespace UnityEngine
                         S.Plays++;
                     }
                     return;
+                }
+            }
+        }
+
+        // Sets each curve's sprite to its alpha at the time, held at the last value past the clip's end.
+        private void Apply(AnimationClip clip, float time)
+        {
+            foreach (AnimationClip.AlphaCurve curve in clip.alphaCurves)
+            {
+                Transform target = transform.Find(curve.path);
+                SpriteRenderer renderer = target != null ? target.GetComponent<SpriteRenderer>() : null;
+                if (renderer != null)
+                {
+                    Color color = renderer.color;
+                    color.a = curve.from + (curve.to - curve.from) * Mathf.Clamp01(time / clip.length);
+                    renderer.color = color;
                 }
             }
         }
