@@ -109,7 +109,9 @@ public class StartMenuTests
     public void BackKeyOnTheMenuAsksToQuit()
     {
         Play.FromStart();
-        Play.Input(Play.ToMenu + "\nkey escape\nwait 0.5\ngui No\nwait 0.5");
+        Play.Input(Play.ToMenu);
+        Assert.DoesNotContain("Menu/Level1 ", Dump("key escape\nwait 0.5"));
+        Play.Input("gui No\nwait 0.5");
         Assert.Contains("Analytics: LockScreenFail", Play.Log);
         Assert.Contains("Menu/Level11 'fox'", Dump("drag 2 0 -2 0 0.3\nwait 1"));
 

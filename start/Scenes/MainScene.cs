@@ -3,9 +3,9 @@ using UnityEngine;
 public static partial class SceneTable
 {
     /// <summary>
-    /// The menu: its controller and music, the level buttons, and the world strip that pages with
-    /// them in parallax (the castle is its root layer), held still until the menu opens. Each goes
-    /// when a later scene takes over.
+    /// The menu: its controller and music, the level buttons (hidden while the quit dialog is up),
+    /// and the world strip that pages with them in parallax (the castle is its root layer), held
+    /// still until the menu opens. Each goes when a later scene takes over.
     /// </summary>
     private static void BuildMainScene()
     {
@@ -14,6 +14,7 @@ public static partial class SceneTable
         menu.AddComponent<MenuSpritesDownloader>();
         menu.AddComponent<LoadingManagerChild>().DestroyMeOnHide = true;
         menu.AddComponent<DestroyerChild>();
+        menu.AddComponent<LockScreenObjectToHide>();
 
         var controllerObject = new GameObject("Main Scene Controller");
         var controller = controllerObject.AddComponent<MainSceneController>();
