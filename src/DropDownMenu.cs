@@ -18,6 +18,12 @@ public class DropDownMenu : MonoBehaviour
     public float Duration = 0.3f;
 
     /// <summary>
+    /// The click of the game's buttons, registered once here, where it outlasts the screens that
+    /// play it by its name.
+    /// </summary>
+    public AudioClip ButtonClickSound;
+
+    /// <summary>
     /// Distance between the items, downwards from the button, in quality units.
     /// </summary>
     private const float ItemSpacing = 1.2f;
@@ -52,6 +58,7 @@ public class DropDownMenu : MonoBehaviour
     /// </summary>
     void Start()
     {
+        Singleton<AudioController>.Instance.AddAudioClip(ButtonClickSound);
         _menuButton = CreateButton("dropdown_button");
         _menuButton.NormalSprite = _menuButton.ActiveSprite = Singleton<TPSpritePool>.Instance["dropdown_button.png"];
         _menuButton.OnClick += OnMenuButtonClick;

@@ -70,6 +70,8 @@ public class StartScreensTests
         string links = Dump("tap 0 1.5\ntap 0 -1.2");
         Assert.Contains("OpenURL: http://www.games-publisher.example/games/", links);
         Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Game+Studio", links);
+        Assert.Contains("button_click", Line(links, "sounds"));
+        Assert.DoesNotContain("failed to play sound", links);
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(1));
 
         Assert.Contains("Analytics: ProgressReset", Dump("tap 0 -4.5"));

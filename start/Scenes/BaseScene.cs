@@ -42,6 +42,7 @@ public static partial class SceneTable
         dropDownObject.tag = "Drop Down Menu";
         dropDownObject.layer = LayerMask.NameToLayer("Controlls");
         var dropDownMenu = dropDownObject.AddComponent<DropDownMenu>();
+        dropDownMenu.ButtonClickSound = AudioClip.Create("button_click", 0.3f);
 
         var transition = new GameObject("TransitionController").AddComponent<TransitionController>();
         transition.Logo = logo;
