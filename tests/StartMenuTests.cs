@@ -76,7 +76,11 @@ public class StartMenuTests
     {
         Play.FromStart();
         Play.Input(Play.ToMenu);
-        string last = Dump("drag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1");
+        // The strip pages with the menu from (0, 0), its far layer by half as much.
+        string second = Dump("drag 2 0 -2 0 0.3\nwait 1");
+        Assert.Contains("Dynamic/castle(root)/castle(Clone) 'world_castle' at (-7.77, 0)", second);
+        Assert.Contains("Dynamic/mountains(root)/mountains(Clone) 'world_mountains' at (-3.89, 0)", second);
+        string last = Dump("drag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1");
         Assert.Contains("Menu/Level21 'sun' at (-3.2, 0.75) alpha 1", last);
         Assert.DoesNotContain("Menu/Level11 ", last);
 
@@ -120,7 +124,10 @@ public class StartMenuTests
         Play.FromStart();
         string dialog = Dump(Play.ToMenu + "\nkey escape\nwait 0.5");
         Assert.Contains("gui label 'Are you sure you want to quit?'\ngui button 'Yes'\ngui button 'No'", dialog.Replace("\r", ""));
-        Assert.DoesNotContain("gui ", Dump("gui No\nwait 0.5"));
+        Assert.DoesNotContain("Menu/Level1 ", dialog);
+        string back = Dump("gui No\nwait 0.5");
+        Assert.DoesNotContain("gui ", back);
+        Assert.Contains("Menu/Level1 'anchor' at (-3.2, 0.75) alpha 1", back);
         Assert.Contains("Analytics: LockScreenFail", Play.Log);
         Assert.Contains("Menu/Level11 'fox'", Dump("drag 2 0 -2 0 0.3\nwait 1"));
 

@@ -56,6 +56,8 @@ public class StartScreensTests
         string links = Dump("tap 0 1.5\ntap 0 -1.2");
         Assert.Contains("OpenURL: http://www.games-publisher.example/games/", links);
         Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Game+Studio", links);
+        Assert.Contains("button_click", Line(links, "sounds"));
+        Assert.DoesNotContain("failed to play sound", links);
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(1));
 
         Assert.Contains("Analytics: ProgressReset", Dump("tap 0 -4.5"));
@@ -75,9 +77,10 @@ public class StartScreensTests
         Assert.Contains("alpha 1", Line(gallery, "Dark/Monster/Body 'm41_body_dark' at (3, 3."));
         Assert.DoesNotContain("'m41_body'", gallery);
 
-        Play.Input("wait 4");
+        string repainted = Dump("wait 4");
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(4));
-        Assert.Contains("Normal/Monster/Body 'm12_body'", Dump(""));
+        Assert.Contains("alpha 1 ", Line(repainted, "Normal/Monster/Body 'm12_body'"));
+        Assert.Contains("alpha 0 ", Line(repainted, "Dark/Monster/Body 'm12_body_dark'"));
 
         var tapped = Object.FindObjectsOfType<GalleryMonster>().First(m => m.ID == 41).GetComponent<Animator>();
         string tap = Dump("tap 3 3.5");
