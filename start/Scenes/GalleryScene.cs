@@ -75,7 +75,8 @@ public static partial class SceneTable
         Place("Body", dark).AddComponent<SpriteRenderer>();
 
         var normal = Place("Monster", Place("Normal", monster));
-        normal.AddComponent<Animator>().clips.Add(Fading(ClipOn("NeedNormalScaringAnimation", 1.5f,
+        // A monster repainted on an earlier visit has played its scare, and shows repainted at once.
+        normal.AddComponent<Animator>().clips.Add(Fading(ClipOn("NeedNormalScaringAnimation !IsScaringAnimationPlayed", 1.5f,
             At(1.5f, "OnNormalAnimationEnded")), 0f, 1f));
         normal.AddComponent<NormalEventHandler>();
         Place("Body", normal).AddComponent<SpriteRenderer>();

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.AnimationClip (the clip asset): a length, a loop flag, timed events, the alpha
 // curves it plays over its length (the sprite of the child at a path under the animator's object, from one alpha to
 // another), and the animator parameter condition that starts it (empty: the default clip; "Name": bool Name set
-// true; "Name=3": int/float Name set to 3).
+// true; "Name=3": int/float Name set to 3; "Name !Other": bool Name set true while bool Other is false).
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -108,12 +108,14 @@ namespace UnityEngine
             }
         }
 
-        // Starts the first clip whose condition matches, unless it is the one already playing.
+        // Starts the first clip whose condition matches, and whose bools named with a "!" are false, unless it is the
+        // one already playing.
         private void PlayWhere(System.Func<string, bool> matches)
         {
             foreach (AnimationClip clip in clips)
             {
-                if (matches(clip.condition ?? ""))
+                string[] words = (clip.condition ?? "").Split(' ');
+                if (matches(words[0]) && words.Skip(1).All(w => !GetBool(w.TrimStart('!'))))
                 {
                     if (S.Clip != clip)
                     {
