@@ -69,8 +69,11 @@ public class StartScreensTests
     public void GalleryShowsTheReleasedMonstersRepaintsTheNewOneAndATapPlaysAMonster()
     {
         FromStartWith("finished", "finished", "finished", "just_completed", "current");
-        string gallery = Dump(Play.ToMenu + "\n" + ToGallery);
-        Assert.Contains("Analytics: EnteredScene GalleryScene", gallery);
+        // A monster repainted on an earlier visit shows repainted throughout, with no fade of its own.
+        string opening = Dump(Play.ToMenu + "\n" + ToGallery.Replace("wait 7", "wait 4.5"));
+        Assert.Contains("alpha 1", Line(opening, "Normal/Monster/Body 'm19_body' at (-3, 3."));
+        Assert.Contains("Analytics: EnteredScene GalleryScene", opening);
+        string gallery = Dump("wait 2.5");
         Assert.Contains("GalleryController/gallery_back 'gallery_back' at (0, 0) alpha 1", gallery);
         Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm19_body' at (-3, 3."));
         Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm26_body' at (0"));
