@@ -15,16 +15,6 @@ public class StartLevelsTests
     private const string ToLevel1 = Play.ToMenu + "\ntap -3.2 0.75\nwait 5";
     private const string Next = "tap 3.04 -3.82\nwait 3";
 
-    private static string Dump(string commands)
-    {
-        return Play.Dump(commands);
-    }
-
-    private static void Solve()
-    {
-        Play.Solve();
-    }
-
     /// <summary>
     /// Both puzzles of level 1, then the time the monster takes to show and its gallery hint to
     /// close.
@@ -33,9 +23,9 @@ public class StartLevelsTests
     {
         Play.FromStart();
         Play.Input(ToLevel1);
-        Solve();
+        Play.Solve();
         Play.Input("wait 4");
-        Solve();
+        Play.Solve();
         Play.Input("wait 14");
     }
 
@@ -43,22 +33,22 @@ public class StartLevelsTests
     public void StrokeInNumberOrderSolvesThePuzzleAndALiftedOneStartsOver()
     {
         Play.FromStart();
-        Dictionary<string, string> start = Play.Numbers(Dump(ToLevel1));
+        Dictionary<string, string> start = Play.Numbers(Play.Dump(ToLevel1));
         Assert.Equal(new[] { "1", "2", "3", "4" }, start.Keys.OrderBy(n => n));
 
         // The vertex of step 2 is the one of step 5: left, it shows 5; the one of step 1 is out of order.
-        string drawing = Dump("down " + start["1"] + "\nmove " + start["2"] + "\nmove " + start["3"]);
+        string drawing = Play.Dump("down " + start["1"] + "\nmove " + start["2"] + "\nmove " + start["3"]);
         Assert.Equal(new[] { "1", "3", "4", "5" }, Play.Numbers(drawing).Keys.OrderBy(n => n));
         Assert.Contains("line Gameflow/Temporary Line from (" + start["3"].Replace(" ", ", ") + ")", drawing);
         Play.Input("move " + start["1"]);
         Assert.Equal(2, Object.FindObjectsOfType<FinalEdgeView>().Length);
-        string lifted = Dump("up\nwait 0.5");
+        string lifted = Play.Dump("up\nwait 0.5");
         Assert.Contains("Graph analytics: graph 1 Failure after", lifted);
         Assert.Empty(Object.FindObjectsOfType<FinalEdgeView>());
         Assert.All(Object.FindObjectsOfType<VertexView>(), v => Assert.Equal(VertexView.States.Open, v.state));
         Assert.Equal(new[] { "1", "2", "3", "4" }, Play.Numbers(lifted).Keys.OrderBy(n => n));
 
-        Solve();
+        Play.Solve();
         Assert.Contains("Graph completion: graph 1 solved", Play.Log);
     }
 
@@ -66,12 +56,12 @@ public class StartLevelsTests
     public void SolvedPuzzleMarksItsDotAndTheLevelGoesOnToItsNextPuzzle()
     {
         Play.FromStart();
-        string first = Dump(ToLevel1);
+        string first = Play.Dump(ToLevel1);
         Assert.Contains("Progress Indicator/dot #1 'level_progress0'", first);
         Assert.Contains("Progress Indicator/dot #2 'level_progress1'", first);
 
-        Solve();
-        string second = Dump("wait 4");
+        Play.Solve();
+        string second = Play.Dump("wait 4");
         Assert.Contains("Progress Indicator/dot #1 'level_progress1'", second);
         Assert.Contains("Progress Indicator/dot #2 'level_progress2'", second);
         Assert.Contains("Graph analytics: graph 2 SetLevel", second);
@@ -87,7 +77,7 @@ public class StartLevelsTests
         var monster = Object.FindObjectOfType<GameMonster>();
         Assert.True(monster.AnimationFrame >= 2);
 
-        string tapped = Dump("tap 0 0");
+        string tapped = Play.Dump("tap 0 0");
         Assert.Contains("Analytics: MonsterPressed 1", tapped);
         Assert.Contains("tap_ovalformed", tapped);
         Assert.True(monster.AnimationFrame < 2);
@@ -95,7 +85,7 @@ public class StartLevelsTests
         // The next run, with the same prefs.
         Engine.Reset();
         Program.Begin(SceneTable.FirstScene, false);
-        string menu = Dump(Play.ToMenu);
+        string menu = Play.Dump(Play.ToMenu);
         Assert.Contains("Menu/Level1 'anchor-fill'", menu);
         Assert.Contains("Menu/Level2/Glow 'fox-glow'", menu);
     }
@@ -104,7 +94,7 @@ public class StartLevelsTests
     public void NextAndSwipesChangeToOpenLevelsOnly()
     {
         FinishLevel1();
-        Assert.Contains("Pager/page #2 'game_pageDot' at (-3.38, -4.7) alpha 1", Dump(Next));
+        Assert.Contains("Pager/page #2 'game_pageDot' at (-3.38, -4.7) alpha 1", Play.Dump(Next));
         Assert.Contains("Graph analytics: graph 3 SetLevel", Play.Log);
 
         Play.Input("drag 2 -3.5 -2 -3.5 0.1\nwait 3");
@@ -121,11 +111,11 @@ public class StartLevelsTests
     {
         FinishLevel1();
         Play.Input(Next + "\ntap 3.2 4.5\nwait 1");
-        Solve();
-        Assert.Contains("Progress Indicator/dot #1 'level_progress0' at (3.4, 4.44) alpha 0", Dump("wait 1"));
+        Play.Solve();
+        Assert.Contains("Progress Indicator/dot #1 'level_progress0' at (3.4, 4.44) alpha 0", Play.Dump("wait 1"));
         Assert.DoesNotContain("graph 3 InteractionBegin", Play.Log);
 
-        string menu = Dump("tap 3.2 3.89\nwait 8");
+        string menu = Play.Dump("tap 3.2 3.89\nwait 8");
         Assert.Contains("Menu/Level1 'anchor-fill'", menu);
         Assert.Contains("Menu/Level2/Glow 'fox-glow'", menu);
         Assert.DoesNotContain("Gameflow/", menu);
@@ -143,9 +133,9 @@ public class StartLevelsTests
         Assert.Equal(30, CurrentLevelNumber.Instance.levelID);
         Assert.DoesNotContain("graph 61 SetLevel", Play.Log);
 
-        Solve();
+        Play.Solve();
         Play.Input("wait 4");
-        Solve();
+        Play.Solve();
         Play.Input("wait 14\n" + Next);
         Assert.Contains("Graph analytics: graph 61 SetLevel", Play.Log);
     }

@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,13 +26,6 @@ public class StartScreensTests
         PlayerPrefs.SetString("LevelsData", levels.Print(false));
     }
 
-    private static string Dump(string commands)
-    {
-        int start = Play.Log.Length;
-        Play.Input(commands + "\ndump");
-        return Play.Log.Substring(start);
-    }
-
     /// <summary>
     /// The first printed line that holds the fragment, which must be there.
     /// </summary>
@@ -48,19 +38,19 @@ public class StartScreensTests
     public void AboutOpensFromTheDropDownItsButtonsOpenTheLinksAndALowFingerResetsProgress()
     {
         FromStartWith("finished", "finished", "current");
-        string about = Dump(Play.ToMenu + "\n" + ToAbout);
+        string about = Play.Dump(Play.ToMenu + "\n" + ToAbout);
         Assert.Contains("Analytics: EnteredScene AboutScene", about);
         Assert.Contains("AboutController/Solmerex 'about_btn_dratelio' at (0, 1.5) alpha 1", about);
         Assert.Contains("about_back", Line(about, "sounds"));
 
-        string links = Dump("tap 0 1.5\ntap 0 -1.2");
+        string links = Play.Dump("tap 0 1.5\ntap 0 -1.2");
         Assert.Contains("OpenURL: http://www.games-publisher.example/games/", links);
         Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Game+Studio", links);
         Assert.Contains("button_click", Line(links, "sounds"));
         Assert.DoesNotContain("failed to play sound", links);
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(1));
 
-        Assert.Contains("Analytics: ProgressReset", Dump("tap 0 -4.5"));
+        Assert.Contains("Analytics: ProgressReset", Play.Dump("tap 0 -4.5"));
         Assert.Equal(MenuElementState.Current, MenuData.Instance.LevelState(1));
         Assert.All(Enumerable.Range(2, 29), id => Assert.Equal(MenuElementState.Disabled, MenuData.Instance.LevelState(id)));
     }
@@ -70,23 +60,23 @@ public class StartScreensTests
     {
         FromStartWith("finished", "finished", "finished", "just_completed", "current");
         // A monster repainted on an earlier visit shows repainted throughout, with no fade of its own.
-        string opening = Dump(Play.ToMenu + "\n" + ToGallery.Replace("wait 7", "wait 4.5"));
+        string opening = Play.Dump(Play.ToMenu + "\n" + ToGallery.Replace("wait 7", "wait 4.5"));
         Assert.Contains("alpha 1", Line(opening, "Normal/Monster/Body 'm19_body' at (-3, 3."));
         Assert.Contains("Analytics: EnteredScene GalleryScene", opening);
-        string gallery = Dump("wait 2.5");
+        string gallery = Play.Dump("wait 2.5");
         Assert.Contains("GalleryController/gallery_back 'gallery_back' at (0, 0) alpha 1", gallery);
         Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm19_body' at (-3, 3."));
         Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm26_body' at (0"));
         Assert.Contains("alpha 1", Line(gallery, "Dark/Monster/Body 'm41_body_dark' at (3, 3."));
         Assert.DoesNotContain("'m41_body'", gallery);
 
-        string repainted = Dump("wait 4");
+        string repainted = Play.Dump("wait 4");
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(4));
         Assert.Contains("alpha 1 ", Line(repainted, "Normal/Monster/Body 'm12_body'"));
         Assert.Contains("alpha 0 ", Line(repainted, "Dark/Monster/Body 'm12_body_dark'"));
 
         var tapped = Object.FindObjectsOfType<GalleryMonster>().First(m => m.ID == 41).GetComponent<Animator>();
-        string tap = Dump("tap 3 3.5");
+        string tap = Play.Dump("tap 3 3.5");
         Assert.Contains("gallery_nut", Line(tap, "sounds"));
         Assert.True(tapped.GetBool("Tap"));
         Play.Input("wait 1.1");
@@ -98,13 +88,13 @@ public class StartScreensTests
     {
         FromStartWith("finished", "current");
         Play.Input(Play.ToMenu + "\n" + ToGallery);
-        string show = Dump("tap -3 3.5\nwait 8");
+        string show = Play.Dump("tap -3 3.5\nwait 8");
         Assert.Contains("Analytics: OpenFullSizeMonsterPreview 19", show);
         Assert.Contains("ShownMonster(Clone)/Part: m1_", show);
         Assert.Contains("MonsterShowingController/ButtonClose 'monsterPreview_close' at (-3.34, 4.62) alpha 1", show);
         Assert.DoesNotContain("GalleryMonster(Clone)", show);
 
-        string gallery = Dump("tap -3.34 4.62\nwait 7");
+        string gallery = Play.Dump("tap -3.34 4.62\nwait 7");
         Assert.Contains("Analytics: EnteredScene GalleryScene", gallery);
         Assert.DoesNotContain("ShownMonster", gallery);
         Assert.Contains("alpha 1", Line(gallery, "Normal/Monster/Body 'm19_body'"));
@@ -116,8 +106,8 @@ public class StartScreensTests
         FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
         Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
         Play.Solve();
-        Assert.Contains("evil", Line(Dump("wait 7.5"), "sounds"));
-        string congrats = Dump("wait 17.5");
+        Assert.Contains("evil", Line(Play.Dump("wait 7.5"), "sounds"));
+        string congrats = Play.Dump("wait 17.5");
         Assert.Contains("Analytics: RepaintWorld", congrats);
         Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", congrats);
         Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", congrats);
@@ -128,11 +118,11 @@ public class StartScreensTests
         Assert.Contains("alpha 0", Line(congrats, "Fog/fog_1"));
         Assert.Contains("/Helper 'light_bat1_", congrats);
 
-        Assert.DoesNotContain("CongratText", Dump("wait 3\ntap 0 0\nwait 1"));
-        string menu = Dump("tap 3.2 4.5\nwait 0.5\ntap 3.2 3.9\nwait 6");
+        Assert.DoesNotContain("CongratText", Play.Dump("wait 3\ntap 0 0\nwait 1"));
+        string menu = Play.Dump("tap 3.2 4.5\nwait 0.5\ntap 3.2 3.9\nwait 6");
         Assert.Contains("main_happy", Line(menu, "sounds"));
 
-        string gallery = Dump(ToGallery);
+        string gallery = Play.Dump(ToGallery);
         Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", gallery);
         Assert.Contains("GalleryController/Blinks/Blink1 'galerry_sun_lights1'", gallery);
         Assert.Contains("WorldSky/Helper 'world_sky_1' at (0, 0) alpha 1", gallery);
@@ -146,10 +136,10 @@ public class StartScreensTests
     {
         FromStartWith("finished", "current");
         Play.Input(Play.ToMenu + "\n" + ToAbout);
-        Assert.Contains("Analytics: EnteredScene MainScene", Dump("key escape\nwait 5"));
+        Assert.Contains("Analytics: EnteredScene MainScene", Play.Dump("key escape\nwait 5"));
         Play.Input(ToGallery);
-        Assert.Contains("Analytics: EnteredScene MainScene", Dump("key escape\nwait 6"));
+        Assert.Contains("Analytics: EnteredScene MainScene", Play.Dump("key escape\nwait 6"));
         Play.Input(ToGallery + "\ntap -3 3.5\nwait 8");
-        Assert.Contains("Analytics: EnteredScene GalleryScene", Dump("key escape\nwait 7"));
+        Assert.Contains("Analytics: EnteredScene GalleryScene", Play.Dump("key escape\nwait 7"));
     }
 }

@@ -4,7 +4,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -154,30 +153,8 @@ namespace UnityEngine
                 {
                     return;
                 }
-                Send(e);
+                gameObject.SendMessage(e.functionName);
             }
-        }
-
-        // With a parameter when a receiving method takes one: the event itself, or its string, float or int.
-        private void Send(AnimationEvent e)
-        {
-            foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
-            {
-                for (System.Type type = script.GetType(); type != null; type = type.BaseType)
-                {
-                    MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == e.functionName && m.GetParameters().Length == 1);
-                    if (method != null)
-                    {
-                        System.Type p = method.GetParameters()[0].ParameterType;
-                        object value = p == typeof(string) ? e.stringParameter : p == typeof(float) ? e.floatParameter
-                            : p == typeof(int) ? e.intParameter : (object)e;
-                        gameObject.SendMessage(e.functionName, value);
-                        return;
-                    }
-                }
-            }
-            gameObject.SendMessage(e.functionName);
         }
 
         private sealed class State
