@@ -48,6 +48,21 @@ public static class Play
     }
 
     /// <summary>
+    /// Starts with the levels in the given states (by level, from 1), the rest disabled, saved as
+    /// the game saves them.
+    /// </summary>
+    public static void FromStartWith(params string[] states)
+    {
+        FromStart();
+        var levels = new JSONObject(Resources.Load<TextAsset>("levels").text);
+        for (int i = 0; i < states.Length; i++)
+        {
+            levels["levels"][(i + 1).ToString()]["state"] = new JSONObject("\"" + states[i] + "\"");
+        }
+        PlayerPrefs.SetString("LevelsData", levels.Print(false));
+    }
+
+    /// <summary>
     /// Runs input commands, one a line, as the start reads them.
     /// </summary>
     public static void Input(string commands)

@@ -124,9 +124,7 @@ public class StartLevelsTests
     [Fact]
     public void BossLevelOpensFromLevel30OnlyOnceEveryLevelIsDone()
     {
-        Play.FromStart();
-        string levels = Resources.Load<TextAsset>("levels").text.Replace("current", "finished").Replace("disabled", "finished");
-        PlayerPrefs.SetString("LevelsData", levels.Replace("\"30\":{\"state\":\"finished\"", "\"30\":{\"state\":\"current\""));
+        Play.FromStartWith(Enumerable.Repeat("finished", 29).Append("current").ToArray());
         Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 3.2 -0.9\nwait 5");
         // A left swipe from the unsolved level 30 is refused while the boss level is closed.
         Play.Input("drag 2 -3.5 -2 -3.5 0.1\nwait 3");

@@ -12,21 +12,6 @@ public class StartScreensTests
     private const string ToGallery = "tap 3.2 4.5\nwait 0.5\ntap 3.2 3.3\nwait 7";
 
     /// <summary>
-    /// Starts with the levels in the given states (by level, from 1), the rest disabled, saved as
-    /// the game saves them.
-    /// </summary>
-    private static void FromStartWith(params string[] states)
-    {
-        Play.FromStart();
-        var levels = new JSONObject(Resources.Load<TextAsset>("levels").text);
-        for (int i = 0; i < states.Length; i++)
-        {
-            levels["levels"][(i + 1).ToString()]["state"] = new JSONObject("\"" + states[i] + "\"");
-        }
-        PlayerPrefs.SetString("LevelsData", levels.Print(false));
-    }
-
-    /// <summary>
     /// The first printed line that holds the fragment, which must be there.
     /// </summary>
     private static string Line(string dump, string fragment)
@@ -37,7 +22,7 @@ public class StartScreensTests
     [Fact]
     public void AboutOpensFromTheDropDownItsButtonsOpenTheLinksAndALowFingerResetsProgress()
     {
-        FromStartWith("finished", "finished", "current");
+        Play.FromStartWith("finished", "finished", "current");
         string about = Play.Dump(Play.ToMenu + "\n" + ToAbout);
         Assert.Contains("Analytics: EnteredScene AboutScene", about);
         Assert.Contains("AboutController/Solmerex 'about_btn_dratelio' at (0, 1.5) alpha 1", about);
@@ -58,7 +43,7 @@ public class StartScreensTests
     [Fact]
     public void GalleryShowsTheReleasedMonstersRepaintsTheNewOneAndATapPlaysAMonster()
     {
-        FromStartWith("finished", "finished", "finished", "just_completed", "current");
+        Play.FromStartWith("finished", "finished", "finished", "just_completed", "current");
         // A monster repainted on an earlier visit shows repainted throughout, with no fade of its own.
         string opening = Play.Dump(Play.ToMenu + "\n" + ToGallery.Replace("wait 7", "wait 4.5"));
         Assert.Contains("alpha 1", Line(opening, "Normal/Monster/Body 'm19_body' at (-3, 3."));
@@ -86,7 +71,7 @@ public class StartScreensTests
     [Fact]
     public void ReleasedMonsterOpensFullSizeAndItsCloseButtonReturnsToTheGallery()
     {
-        FromStartWith("finished", "current");
+        Play.FromStartWith("finished", "current");
         Play.Input(Play.ToMenu + "\n" + ToGallery);
         string show = Play.Dump("tap -3 3.5\nwait 8");
         Assert.Contains("Analytics: OpenFullSizeMonsterPreview 19", show);
@@ -103,7 +88,7 @@ public class StartScreensTests
     [Fact]
     public void BossRepaintsTheWorldLightWithCongratulationsAndLaterGalleriesStayLight()
     {
-        FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
+        Play.FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
         Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
         Play.Solve();
         Assert.Contains("evil", Line(Play.Dump("wait 7.5"), "sounds"));
@@ -134,7 +119,7 @@ public class StartScreensTests
     [Fact]
     public void BackKeyLeavesAboutAndTheGalleryForTheMenuAndTheMonsterForTheGallery()
     {
-        FromStartWith("finished", "current");
+        Play.FromStartWith("finished", "current");
         Play.Input(Play.ToMenu + "\n" + ToAbout);
         Assert.Contains("Analytics: EnteredScene MainScene", Play.Dump("key escape\nwait 5"));
         Play.Input(ToGallery);
