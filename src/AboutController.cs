@@ -28,6 +28,7 @@ public class AboutController : MonoBehaviour
     public GameObject Title;
 
     private Vector3 _startSolmerexBtnPos = Vector3.zero;
+    private Vector3 _startMoreGamesBtnPos;
 
     private Vector3 _startCreditsTitlePos = Vector3.zero;
     private Vector3 _startTextPos = Vector3.zero;
@@ -61,6 +62,9 @@ public class AboutController : MonoBehaviour
 
 
         ButtonMoreGames.GetComponent<Button>().OnButtonClicked += OnMoreGamesButtonClicked;
+        // The button rises from here when the screen shows and sinks back here when the drop-down
+        // opens.
+        _startMoreGamesBtnPos = ButtonMoreGames.transform.localPosition;
         Solmerex.GetComponent<Button>().OnButtonClicked += OnDratelioButtonClicked;
 
         // The drop-down menu is optional; when none exists, the slide animations below never run
@@ -130,8 +134,8 @@ public class AboutController : MonoBehaviour
     {
         CheckStartPositions();
 
-        // Stops any running tween and sequence on the button first; otherwise the relative move
-        // below would stack on top of an unfinished offset.
+        // Stops any running tween and sequence on the button first, so that they do not fight the
+        // move below.
         HOTween.Kill(ButtonMoreGames.transform);
 
         if (seq != null)
@@ -142,10 +146,9 @@ public class AboutController : MonoBehaviour
             OnBtnShowingComplete();
         }
 
-        // Relative move down by 2 quality units, scaled to 0.5 on iPhone and 0.82 on iPhone 5. For
-        // example, on iPhone 5 at quality 1 the button moves down 1.64.
+        // Back down to the position the button rose from, wherever an unfinished rise left it.
         HOTween.To(ButtonMoreGames.transform, _dropDownMenu.Duration, new TweenParms()
-                                    .Prop("localPosition", new Vector3(0f, QualitySetter.ApplyQuality(-2f) * (QualitySetter.Is_iPhone() ? (QualitySetter.iPhone5() ? 0.82f : 0.5f) : 1f), 0f), true)
+                                    .Prop("localPosition", _startMoreGamesBtnPos)
                                     .Ease(EaseType.EaseInOutQuad));
 
         if (QualitySetter.Is_iPhone())
@@ -168,8 +171,7 @@ public class AboutController : MonoBehaviour
     {
         CheckStartPositions();
 
-        // Replays the full show animation instead of reversing the relative move made when the
-        // menu opened.
+        // Replays the full show animation, which rises from the start position again.
         AnimatedShowingMoreGamesBtn();
 
         if (QualitySetter.Is_iPhone())
@@ -196,17 +198,16 @@ public class AboutController : MonoBehaviour
             OnBtnShowingComplete();
         }
 
-        // Same device factor as the drop-down move: 1 by default, 0.5 on iPhone, 0.82 on iPhone 5.
+        // Device factor: 1 by default, 0.5 on iPhone, 0.82 on iPhone 5.
         float scale = QualitySetter.Is_iPhone() ? (QualitySetter.iPhone5() ? 0.82f : 0.5f) : 1f;
 
         AudioController.Instance.PlayAudioClip(MoreGamesSound);
 
         seq = new Sequence();
-        // Two relative steps: a quick 1.75 rise, then an elastic 0.25 settle. The total lift is 2
-        // units, which offsets the 2-unit drop when the menu opens, but only if the sequence is
-        // allowed to finish.
+        // Two steps: a quick rise to 1.75 above the start position, wherever an unfinished drop
+        // left the button, then an elastic 0.25 settle relative to that.
         seq.Append(HOTween.To(ButtonMoreGames.transform, 0.5f,
-                   new TweenParms().Prop("localPosition", new Vector3(0f, QualitySetter.ApplyQuality(1.75f) * scale, 0f), true).Ease(EaseType.Linear)));
+                   new TweenParms().Prop("localPosition", _startMoreGamesBtnPos + new Vector3(0f, QualitySetter.ApplyQuality(1.75f) * scale, 0f)).Ease(EaseType.Linear)));
         seq.Append(HOTween.To(ButtonMoreGames.transform, 2f,
                    new TweenParms().Prop("localPosition", new Vector3(0f, QualitySetter.ApplyQuality(0.25f) * scale, 0f), true).Ease(EaseType.EaseOutElastic).OnComplete(OnBtnShowingComplete)));
         seq.Play();

@@ -117,6 +117,17 @@ public class StartScreensTests
     }
 
     [Fact]
+    public void AboutMoreGamesButtonComesBackToItsPlaceAfterQuickDropDownToggles()
+    {
+        Play.FromStart();
+        Play.Input(Play.ToMenu + "\n" + ToAbout);
+        string place = Line(Play.Dump(""), "ButtonMoreGames");
+        // The drop-down opens again while the button still rises after its first closing.
+        string toggled = Play.Dump("tap 3.2 4.5\nwait 0.5\ntap 3.2 4.5\nwait 0.5\ntap 3.2 4.5\nwait 0.5\ntap 3.2 4.5\nwait 3");
+        Assert.Equal(place, Line(toggled, "ButtonMoreGames"));
+    }
+
+    [Fact]
     public void BackKeyLeavesAboutAndTheGalleryForTheMenuAndTheMonsterForTheGallery()
     {
         Play.FromStartWith("finished", "current");
