@@ -72,7 +72,7 @@ public class AudioController : Singleton<AudioController>
         {
             _newBackgroundMusic = clip;
             _newFadeInDuration = fadeInDuration;
-            _newVolume = _backgroundVolume;
+            _newVolume = volume;
             _newDelay = delay;
             _shouldPlayNewBackground = true;
             StopBackgroundMusic();
@@ -92,10 +92,12 @@ public class AudioController : Singleton<AudioController>
         SetLoop(_backgroundMusic, true);
         // Starts from silence so the delayed fade-in begins at 0.
         SetVolume(_backgroundMusic, 0);
-        // The lambda reads _backgroundMusic when the delay ends, not when it is scheduled. It
-        // captures the volume after the mute multiplier has been applied.
+        // The lambda plays the clip only if it is still the background music when the delay ends,
+        // so a stop or another track in the meantime is kept. It captures the volume after the
+        // mute multiplier has been applied.
         RunLambdaAfterDelay(delay, ()=>
         {
+            if (_backgroundMusic != clip) return;
             PlayAudioClip(_backgroundMusic);
             VolumeFadeTo(_backgroundMusic, volume, fadeInDuration);
         });

@@ -89,4 +89,28 @@ public class MenuClassesTests
         Tap(new Vector3(2.6f, 0, 0));
         Assert.Equal(1, clicks);
     }
+
+    [Fact]
+    public void BackgroundMusicFadesInAtItsOwnVolumeAndADelayedOneLeavesALaterTrackAlone()
+    {
+        Play.Begin();
+        AudioController audio = AudioController.Instance;
+        AudioClip menu = AudioClip.Create("menu", 100f);
+        AudioClip game = AudioClip.Create("game", 100f);
+
+        // Asked for while another track plays, a track fades in at its own volume.
+        audio.PlayBackgroundMusic(menu, 0.5f, 0.35f);
+        Engine.Run(1);
+        audio.PlayBackgroundMusic(game, 0.5f, 0.8f);
+        Engine.Run(2);
+        Assert.Equal(0.8f, audio.GetVolume(game), 3);
+
+        // A track replaced before its delay is up does not take over the new one when it is.
+        audio.StopBackgroundMusic();
+        Engine.Run(1);
+        audio.PlayBackgroundMusic(menu, 0.5f, 0.35f, 2f);
+        audio.PlayBackgroundMusic(game, 0.5f, 0.8f);
+        Engine.Run(3);
+        Assert.Equal(0.8f, audio.GetVolume(game), 3);
+    }
 }
