@@ -122,8 +122,18 @@ public class LoadingManager : Singleton<LoadingManager>
         {
             _labelLoading0.SetActive(true);// Fixar ett fel som annars uppstår (Trying to play a tween on a null object).
             renderer = _labelLoading0.GetComponent<SpriteRenderer>();
-            // A Monster label at alpha 0 is not the one on screen, so the Simple label is tried
-            // next. Label 2 is never picked here, but HideLabels still deactivates it.
+            // A Monster label at alpha 0 is not the one on screen, so the Congrat label and then
+            // the Simple label are tried next.
+            if (renderer.color.a == 0.0f) 
+            {
+                renderer = null;
+            }
+        }
+
+        if ((_labelLoading2 != null) && (renderer == null)) 
+        {
+            _labelLoading2.SetActive(true);
+            renderer = _labelLoading2.GetComponent<SpriteRenderer>();
             if (renderer.color.a == 0.0f) 
             {
                 renderer = null;
@@ -136,9 +146,9 @@ public class LoadingManager : Singleton<LoadingManager>
             renderer = _labelLoading1.GetComponent<SpriteRenderer>();
         }
         
-        // If neither label 0 nor label 1 exists, renderer is still null here and this line throws.
+        // If no label exists, renderer is still null here and this line throws.
         Color color = renderer.color;
-        color.a = 0.0f;
+        color.a = 1.0f;
         renderer.color = color;
         color.a = 0.0f;
 

@@ -113,4 +113,16 @@ public class MenuClassesTests
         Engine.Run(3);
         Assert.Equal(0.8f, audio.GetVolume(game), 3);
     }
+
+    [Fact]
+    public void CongratLoadingLabelHidesWhenNoOtherLabelWasEverShown()
+    {
+        Play.FromStart();
+        Play.Input("wait 3");
+        LoadingManager.Instance.Show(LoadingMode.Congrat);
+        Assert.Contains("LabelLoading2 'loadingLabel_2' at (0, 0) alpha 1", Play.Dump("wait 1"));
+
+        LoadingManager.Instance.Hide();
+        Assert.DoesNotContain("LabelLoading2", Play.Dump("wait 0.5"));
+    }
 }
