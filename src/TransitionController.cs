@@ -23,6 +23,7 @@ public class TransitionController : Singleton<TransitionController>
     private int _lastLevelNumber = -1;
     private int _lastShownMonsterIndex = -1;
     private bool _isSplashShowed;
+    private bool _isTransitionRunning;
     #endregion
 
     public  DropDownMenu DropDownMenu;
@@ -65,8 +66,9 @@ public class TransitionController : Singleton<TransitionController>
         if (Input.GetKeyUp(KeyCode.Escape))
         {
             // Escape does nothing until UnloadStartResources has set _isSplashShowed, so the back
-            // key is ignored while the splash is up.
-            if (_isSplashShowed)
+            // key is ignored while the splash is up. Like touch, it is also ignored while a
+            // transition runs, so that no second transition starts beside it.
+            if (_isSplashShowed && !_isTransitionRunning)
             {
                 // On the menu, back asks for confirmation to quit. On any other screen it
                 // re-enters the previous scene, so pressing back twice toggles between the last
@@ -541,6 +543,7 @@ public class TransitionController : Singleton<TransitionController>
         // Touch stays off for the whole coroutine and is re-enabled near the end. An exception in
         // between leaves input disabled.
         EasyTouch.SetEnabled (false);
+        _isTransitionRunning = true;
 		
 		MonsterShowingController monsterShowingController = GameObject.FindObjectOfType<MonsterShowingController>();
 		if(monsterShowingController != null)
@@ -612,6 +615,7 @@ public class TransitionController : Singleton<TransitionController>
         Singleton<CurrentUnityScene>.Instance.SceneName = "MainScene";
         Singleton<CharmedAnalytics>.Instance.EnteredScene(Singleton<CurrentUnityScene>.Instance.SceneName);
 
+        _isTransitionRunning = false;
         EasyTouch.SetEnabled(true);
 		
 		// Runs last so that scene controllers are notified only after input is back and the old
@@ -672,6 +676,7 @@ public class TransitionController : Singleton<TransitionController>
     IEnumerator RunTransitionToGameScene(Int32 LevelID )
     {
         EasyTouch.SetEnabled(false);
+        _isTransitionRunning = true;
         
         yield return new WaitForSeconds(this.CheckPrevScene());
         
@@ -705,6 +710,7 @@ public class TransitionController : Singleton<TransitionController>
         Singleton<CurrentUnityScene>.Instance.SceneName = "GameScene";
         Singleton<CharmedAnalytics>.Instance.EnteredScene(Singleton<CurrentUnityScene>.Instance.SceneName);
 
+        _isTransitionRunning = false;
         EasyTouch.SetEnabled(true);
 		
 		CheckCurrentScene();
@@ -726,6 +732,7 @@ public class TransitionController : Singleton<TransitionController>
     IEnumerator RunTransitionToAboutScene()
     {
         EasyTouch.SetEnabled(false);
+        _isTransitionRunning = true;
 		
 		MonsterShowingController monsterShowingController = GameObject.FindObjectOfType<MonsterShowingController>();
 		if(monsterShowingController != null)
@@ -782,6 +789,7 @@ public class TransitionController : Singleton<TransitionController>
         Singleton<CurrentUnityScene>.Instance.SceneName = "AboutScene";
         Singleton<CharmedAnalytics>.Instance.EnteredScene(Singleton<CurrentUnityScene>.Instance.SceneName);
         
+        _isTransitionRunning = false;
         EasyTouch.SetEnabled(true);
 		
 		CheckCurrentScene();
@@ -821,6 +829,7 @@ public class TransitionController : Singleton<TransitionController>
     IEnumerator RunTransitionToGalleryScene()
     {
         EasyTouch.SetEnabled(false);
+        _isTransitionRunning = true;
 		
 		MonsterShowingController monsterShowingController = GameObject.FindObjectOfType<MonsterShowingController>();
 		if(monsterShowingController != null)
@@ -897,6 +906,7 @@ public class TransitionController : Singleton<TransitionController>
         Singleton<CurrentUnityScene>.Instance.SceneName = "GalleryScene";
         Singleton<CharmedAnalytics>.Instance.EnteredScene(Singleton<CurrentUnityScene>.Instance.SceneName);
 
+        _isTransitionRunning = false;
         EasyTouch.SetEnabled(true);
 		
 		CheckCurrentScene();
@@ -919,6 +929,7 @@ public class TransitionController : Singleton<TransitionController>
     IEnumerator RunTransitionToMonsterShowScene(int monsterIndex)
     {
         EasyTouch.SetEnabled(false);
+        _isTransitionRunning = true;
 
         yield return new WaitForSeconds(this.CheckPrevScene());
 
@@ -968,6 +979,7 @@ public class TransitionController : Singleton<TransitionController>
         // OpenFullSizeMonsterPreview for this scene instead.
         Singleton<CurrentUnityScene>.Instance.SceneName = "MonsterShow";
 
+        _isTransitionRunning = false;
         EasyTouch.SetEnabled(true);
 
         CheckCurrentScene(monsterIndex);

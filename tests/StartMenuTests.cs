@@ -109,6 +109,18 @@ public class StartMenuTests
     }
 
     [Fact]
+    public void BackKeyWaitsForARunningTransition()
+    {
+        Play.FromStart();
+        // Back while the About screen loads: it loads all the same, and back then leaves it.
+        string about = Play.Dump(Play.ToMenu + "\ntap 3.2 4.5\nwait 0.5\ntap 3.2 2.7\nwait 0.5\nkey escape\nwait 5");
+        Assert.Contains("Analytics: EnteredScene AboutScene", about);
+        Assert.Contains("AboutController/Solmerex 'about_btn_dratelio'", about);
+        Assert.DoesNotContain("Error:", Play.Log);
+        Assert.Contains("Analytics: EnteredScene MainScene", Play.Dump("key escape\nwait 5"));
+    }
+
+    [Fact]
     public void BackKeyOnTheMenuAsksToQuit()
     {
         Play.FromStart();
