@@ -73,9 +73,9 @@ public class QualitySetter : MonoBehaviour
 
     void Awake()
     {
-        // The device generation is passed as a fixed value, so selection here always yields the
-        // iPad level regardless of the running device.
-        CurrentQualityLevel = SelectQuality(iPhoneGeneration.iPad1Gen);
+        // The running device's generation picks the level; an unknown one, as on a desktop build,
+        // gets DefaultQualityLevel.
+        CurrentQualityLevel = SelectQuality(iPhone.generation);
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         SetQualityToLevel(CurrentQualityLevel);
     }

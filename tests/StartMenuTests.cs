@@ -109,6 +109,24 @@ public class StartMenuTests
     }
 
     [Fact]
+    public void DeviceGenerationPicksTheQualityLevel()
+    {
+        Engine.SetDevice(iPhoneGeneration.iPhone5);
+        try
+        {
+            Play.FromStart();
+            Assert.Contains("Changing graphics quality level to 'iphone5'", Play.Log);
+            Assert.False(QualitySetter.ShouldShowLoadingsToMenu);
+        }
+        finally
+        {
+            Engine.SetDevice(iPhoneGeneration.Unknown);
+            QualitySetter.ShouldShowLoadingsToMenu = true;
+            QualitySettings.SetQualityLevel(QualitySetter.QualityLevelIpad, true);
+        }
+    }
+
+    [Fact]
     public void BackKeyWaitsForARunningTransition()
     {
         Play.FromStart();

@@ -1,6 +1,7 @@
-// Stand-in for Unity's UnityEngine.Application, Time, Screen, SleepTimeout, QualitySettings and iPhoneGeneration:
-// scene loading through the start's scene table, the fixed frame clock, the screen size the start sets, and the
-// quality levels (one per device class, in the order QualitySetter's level constants index them).
+// Stand-in for Unity's UnityEngine.Application, Time, Screen, SleepTimeout, QualitySettings, iPhone and
+// iPhoneGeneration: scene loading through the start's scene table, the fixed frame clock, the screen size the start
+// sets, the quality levels (one per device class, in the order QualitySetter's level constants index them), and the
+// device generation (Unknown, as off iOS, unless set).
 using System;
 using System.IO;
 
@@ -95,8 +96,17 @@ namespace UnityEngine
         }
     }
 
+    public static class iPhone
+    {
+        public static iPhoneGeneration generation
+        {
+            get { return Engine.DeviceGeneration; }
+        }
+    }
+
     public enum iPhoneGeneration
     {
+        Unknown,
         iPhone,
         iPhone3G,
         iPhone3GS,

@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static bool IsLoadingLevel;
         internal static int ScreenWidth = 1024;
         internal static int ScreenHeight = 768;
+        internal static iPhoneGeneration DeviceGeneration = iPhoneGeneration.Unknown;
         internal static HashSet<KeyCode> KeysNow = new HashSet<KeyCode>();
         internal static HashSet<string> GuiNow = new HashSet<string>();
 
@@ -173,6 +174,11 @@ namespace UnityEngine
         {
             ScreenWidth = width;
             ScreenHeight = height;
+        }
+
+        public static void SetDevice(iPhoneGeneration generation)
+        {
+            DeviceGeneration = generation;
         }
 
         internal static bool CheckScene(string name)
