@@ -79,10 +79,9 @@ public class GameLevelsParser : MonoBehaviour
 		float angle = UnityEngine.Random.Range(0,4) * Mathf.Deg2Rad * 90.0f;
 		for(int i = 0; i < vInfo.Count; i++)
 		{
-			// The start angle is measured from the origin while the distance is measured from the
-			// box centre, so the result only matches a true rotation about the centre when that
-			// centre is at the origin.
-			float b_inAngleInRad = Mathf.Atan2(vInfo[i].position.y, vInfo[i].position.x) + angle;
+			// The start angle and the distance are both measured from the box centre, so the
+			// layout turns about its centre.
+			float b_inAngleInRad = Mathf.Atan2(vInfo[i].position.y - newCentr.y, vInfo[i].position.x - newCentr.x) + angle;
 			float distanci_toVertice = Vector2.Distance(newCentr, vInfo[i].position);
 			Vector2 newPos =  newCentr + new Vector2(distanci_toVertice * Mathf.Cos(b_inAngleInRad), distanci_toVertice * Mathf.Sin(b_inAngleInRad));
 			

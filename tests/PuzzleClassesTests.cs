@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -42,5 +43,22 @@ public class PuzzleClassesTests
         Assert.Equal(CustomGraph.Vertex.VertexTypes.Default, graph.GetVertex(4).Type);
         Assert.Equal("{ 1 <-> 2 } { 2 <-> 3 } { 3 <-> 1 } { 3 <-> 4 }", string.Join(" ", graph.GetEdges()));
         Assert.Equal(new Vector2(0, 0.5f), graph.config.GetCustomPosition());
+    }
+
+    [Fact]
+    public void LevelParserTurnsTheLayoutAboutItsCentre()
+    {
+        Play.Begin();
+        var parser = new GameObject("Parser").AddComponent<GameLevelsParser>();
+        typeof(GameLevelsParser).GetField("_jsonData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(parser,
+            new JSONObject("{\"vertices\": {\"1\": {\"x\": 2, \"y\": 1}, \"2\": {\"x\": 6, \"y\": 1}, \"3\": {\"x\": 6, \"y\": 4}}}"));
+
+        List<VertexInfo> turned = parser.LevelVertices;
+
+        // A turn keeps the distances between the vertices: 4, 3 and 5 before quality scaling.
+        float unit = QualitySetter.ApplyQuality(new Vector2(1, 0)).x;
+        Assert.Equal(4 * unit, Vector2.Distance(turned[0].position, turned[1].position), 2);
+        Assert.Equal(3 * unit, Vector2.Distance(turned[1].position, turned[2].position), 2);
+        Assert.Equal(5 * unit, Vector2.Distance(turned[0].position, turned[2].position), 2);
     }
 }
