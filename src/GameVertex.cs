@@ -546,7 +546,7 @@ public class GameVertex   {
 	
 
 
-		Sequence sequence = new Sequence(new SequenceParms().Id("sequence_RemoveDot").OnComplete(OnDotRemovingAnimationComplete));
+		Sequence sequence = new Sequence(new SequenceParms().Id("sequence_RemoveDot" + ID).OnComplete(OnDotRemovingAnimationComplete));
 		for (int i = 0; i < n; i++) {
 			a += angleStep * dir;
 			float duration = 0;
@@ -621,7 +621,7 @@ public class GameVertex   {
 		// it.
 		var sequences = HOTween.GetTweensById("sequence_RemoveAndScaleDot", true);
 		sequences.ForEach(t => t.Kill());
-		sequences = HOTween.GetTweensById("sequence_RemoveDot", true);
+		sequences = HOTween.GetTweensById("sequence_RemoveDot" + ID, true);
 		sequences.ForEach(t => t.Kill());
 		var tweens = HOTween.GetTweenersByTarget(VertexSprite.GetComponent<SpriteRenderer>().material, true);
 		tweens.ForEach(t => t.Kill());
@@ -662,7 +662,7 @@ public class GameVertex   {
 
 		var sequences = HOTween.GetTweensById("sequence_RemoveAndScaleDot", true);
 		sequences.ForEach(t => t.Pause());
-		sequences = HOTween.GetTweensById("sequence_RemoveDot", true);
+		sequences = HOTween.GetTweensById("sequence_RemoveDot" + ID, true);
 		sequences.ForEach(t => t.Pause());
 		var tweens = HOTween.GetTweenersByTarget(VertexSprite.GetComponent<SpriteRenderer>().material, true);
 		tweens.ForEach(t => t.Pause());
@@ -676,39 +676,37 @@ public class GameVertex   {
 	private void ResumeAllAnimationsForNumber() {
 		_numbers.ForEach(n => {
 			var tweens = HOTween.GetTweenersByTarget(n.GetComponent<SpriteRenderer>().material, true);
-			// Resuming calls Rewind, which returns tweens to their start rather than continuing
-			// from the paused point.
-			tweens.ForEach(t => t.Rewind());
+			tweens.ForEach(t => t.Play());
 		});
 	}
 
 	//резьюм анимаций
 	public void ResumeMovingAnimation() {
 		var tweens = HOTween.GetTweenersByTarget(BIG_VERTEX.transform, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 	}
 
 	//резьюм анимаций
 	private void ResumeAllAnimationsForVertexSprite() {
 		var tweens = HOTween.GetTweenersByTarget(HighlightVertexSprite.transform, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 	}
 
 	//резьюм анимаций
 	private void ResumeAllAnimationsForObjectForScaling() {
 		var tweens = HOTween.GetTweenersByTarget(_objectForScaling.transform, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 	}
 
 	//резьюм анимаций
 	private void ResumeAllAnimations() {
 
 		var sequences = HOTween.GetTweensById("sequence_RemoveAndScaleDot", true);
-		sequences.ForEach(t => t.Rewind());
-		sequences = HOTween.GetTweensById("sequence_RemoveDot", true);
-		sequences.ForEach(t => t.Rewind());
+		sequences.ForEach(t => t.Play());
+		sequences = HOTween.GetTweensById("sequence_RemoveDot" + ID, true);
+		sequences.ForEach(t => t.Play());
 		var tweens = HOTween.GetTweenersByTarget(VertexSprite.GetComponent<SpriteRenderer>().material, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 
 		ResumeAllAnimationsForNumber();
 		ResumeAllAnimationsForVertexSprite();

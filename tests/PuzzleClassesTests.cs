@@ -61,4 +61,29 @@ public class PuzzleClassesTests
         Assert.Equal(3 * unit, Vector2.Distance(turned[1].position, turned[2].position), 2);
         Assert.Equal(5 * unit, Vector2.Distance(turned[0].position, turned[2].position), 2);
     }
+
+    [Fact]
+    public void RemovingDotsSpiralToTheirEndThroughAPauseAndAnotherDotsStop()
+    {
+        Play.FromStart();
+        Transform rune = new GameObject("Rune").transform;
+        var paused = new GameVertex(new VertexInfo { ID = 1, position = new Vector2(0, 3) }, rune, Vector3.one);
+        var stopped = new GameVertex(new VertexInfo { ID = 2, position = new Vector2(0, -3) }, rune, Vector3.one);
+        int removed = 0;
+        paused.Event_DotRemovingAnimationComplete += (s, e) => removed++;
+        paused.RunDotRemovingAnimation(Vector3.zero);
+        stopped.RunDotRemovingAnimation(Vector3.zero);
+
+        Engine.Run(0.3f);
+        paused.PauseVertex();
+        Vector3 at = paused.CurrentPosition;
+        Engine.Run(0.3f);
+        paused.ResumeVertex();
+        stopped.StopAllAnimations();
+        Engine.Step();
+        Assert.True(Vector3.Distance(at, paused.CurrentPosition) < 0.2f);
+
+        Engine.Run(5f);
+        Assert.Equal(1, removed);
+    }
 }
