@@ -522,9 +522,9 @@ public class GameVertex   {
 		float angleAmount = 180.0f * Mathf.Deg2Rad;
 		float moveSpeed = QualitySetter.ApplyQuality(10);
 		Vector2 prevP = Vector2.zero;
-		Vector2 p = new Vector2(this.BIG_VERTEX.transform.position.x, this.BIG_VERTEX.transform.position.y);
-		// The start angle comes from the dot's position relative to the world origin, not relative
-		// to the removal centre.
+		Vector2 p = new Vector2(this.BIG_VERTEX.transform.position.x - center.x, this.BIG_VERTEX.transform.position.y - center.y);
+		// The start angle comes from the dot's position relative to the removal centre, which the
+		// spiral turns around.
 		p.Normalize();
 		float distance = Vector2.Distance(this.BIG_VERTEX.transform.position, center);
 		// Dots already closer than one quality unit skip the spiral and shrink straight into the

@@ -86,4 +86,20 @@ public class PuzzleClassesTests
         Engine.Run(5f);
         Assert.Equal(1, removed);
     }
+
+    [Fact]
+    public void RemovingDotSpiralsFromWhereItStandsAroundTheCentre()
+    {
+        Play.FromStart();
+        var dot = new GameVertex(new VertexInfo { ID = 1, position = new Vector2(0, -0.5f) }, new GameObject("Rune").transform, Vector3.one);
+        var centre = new Vector3(0, -2, 0);
+        dot.RunDotRemovingAnimation(centre);
+
+        // Its first steps go round the centre at about its distance of 1.5, not across it.
+        for (int frame = 0; frame < 12; frame++)
+        {
+            Engine.Step();
+            Assert.True(Vector3.Distance(dot.CurrentPosition, centre) > 1.4f);
+        }
+    }
 }
