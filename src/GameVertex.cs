@@ -188,6 +188,7 @@ public class GameVertex   {
 	/// </summary>
 	public void Destroy() {
 		StopAllAnimations();
+		StopMovingAnimation();
 		UnityEngine.Object.Destroy(BIG_VERTEX);
 		_numbers.Clear();
 	}
@@ -444,10 +445,10 @@ public class GameVertex   {
 		Color cl = renderer.material.color;
 		renderer.material.color = new Color(cl.r, cl.g, cl.b, 0);
 
-		// Fades back to the colour the material had before being zeroed, not to a fixed alpha of
-		// 1.
+		// Fades back to the material's colour at full alpha, so a fade-in cut short by another
+		// call still ends fully visible.
 		HOTween.To(renderer.material, 0.30f, new TweenParms()
-		   .Prop("color", cl)
+		   .Prop("color", new Color(cl.r, cl.g, cl.b, 1))
 		   .Ease(EaseType.EaseInOutQuad)
 		   .OnComplete(ShowNumberAnimated));
 
