@@ -110,7 +110,8 @@ public class FlippingVertexView : VertexView
     {
         base.SetAlpha ( a );
 
-        // The overlay's own alpha is multiplied, not replaced, so its base transparency is kept.
-        flippingRenderer.color = SetAlpha ( flippingRenderer.color, flippingRenderer.color.a * a );
+        // The overlay's alpha is its flip colour's alpha times a, so its base transparency is kept
+        // however often it is set.
+        flippingRenderer.color = SetAlpha ( flippingRenderer.color, flipColor.a * a );
     }
 }
