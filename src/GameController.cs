@@ -265,7 +265,10 @@ public class GameController : Singleton<GameController>
 			Loom.QueueOnMainThread(delegate
 			{
 				LoadGraph(graphIDs[graphIndex]);
-				_progressIndicator.MarkCurrent(graphIndex);
+				if(_progressIndicator != null)
+				{
+					_progressIndicator.MarkCurrent(graphIndex);
+				}
 			}, 0.36f);
 		}
 	}
