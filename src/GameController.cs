@@ -320,8 +320,8 @@ public class GameController : Singleton<GameController>
 		_particle2.transform.position = (Vector2)Vector2.zero;
 		_particle2.renderer.sortingLayerName = "EffectStars";
 		
-		_maxEmissionRate2 = _particle.GetComponent<ParticleSystem>().emissionRate;
-		_maxEmissionRate = _particle2.GetComponent<ParticleSystem>().emissionRate;
+		_maxEmissionRate = _particle.GetComponent<ParticleSystem>().emissionRate;
+		_maxEmissionRate2 = _particle2.GetComponent<ParticleSystem>().emissionRate;
 	}
 	
 	private void InitGameFlow()
