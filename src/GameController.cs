@@ -503,7 +503,7 @@ public class GameController : Singleton<GameController>
 	
 	private void OnDropDownHiding()
 	{
-		StopCoroutine(HideDropDownAfterDelay(5.0f));
+		StopCoroutine("HideDropDownInDelay");
 		SetIsTouchEnabled(true);
 
 		if(_monster != null)
@@ -879,7 +879,7 @@ public class GameController : Singleton<GameController>
 				{			
 					_dropDownMenu.ShowDropDownForGallery(); 
 					
-					StartCoroutine(HideDropDownInDelay(5.0f));
+					StartCoroutine("HideDropDownInDelay", 5.0f);
 				}
 			}
 		};
