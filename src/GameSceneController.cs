@@ -324,9 +324,9 @@ public class GameSceneController : StateMachineBehaviourEx, IGridScrollContrtoll
 		if(isGestureFast)
 		{
 			
-			// Direction comes from the gesture's deltaPosition sign, not from deltaVector: a
-			// positive x moves back a level, anything else, including zero, moves forward.
-			if(g.deltaPosition.x > 0)
+			// Direction comes from the whole swipe's deltaVector: a positive x moves back a level,
+			// anything else moves forward.
+			if(deltaVector.x > 0)
 			{
 				OnPrev();
 			}
