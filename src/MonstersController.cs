@@ -127,10 +127,10 @@ public class MonstersController : MonoBehaviour
 
         // The handler is added after Init, so a load event raised inside Init itself would be
         // missed.
-        _monster.Event_OnMonsterLoaded += (s,e) =>
+        _monster.Event_OnMonsterLoaded += (sender, e) =>
                                           {
                                               _monster.ShowMonster();
                                           };
-        _monster.Event_MonsterShowed += (s, e) => { };
+        _monster.Event_MonsterShowed += (sender, e) => { };
     }
 }
