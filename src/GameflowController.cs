@@ -183,6 +183,12 @@ public class GameflowController : MonoBehaviour
 
     private void UnsubscribeToCustomGraphViewEvents()
     {
+        // _graphView is set in Start, so an object disabled or destroyed before then has nothing
+        // to unsubscribe.
+        if (_graphView == null)
+        {
+            return;
+        }
         _graphView.OnGraphCompletion -= OnGraphCompletion;
         _graphView.OnGraphCompletingStart -= OnCustomGraphStart;
         _graphView.OnGraphCompletingCancelled -= OnCustomGraphCancell;
