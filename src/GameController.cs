@@ -265,7 +265,10 @@ public class GameController : Singleton<GameController>
 			Loom.QueueOnMainThread(delegate
 			{
 				LoadGraph(graphIDs[graphIndex]);
-				_progressIndicator.MarkCurrent(graphIndex);
+				if(_progressIndicator != null)
+				{
+					_progressIndicator.MarkCurrent(graphIndex);
+				}
 			}, 0.36f);
 		}
 	}
@@ -317,8 +320,8 @@ public class GameController : Singleton<GameController>
 		_particle2.transform.position = (Vector2)Vector2.zero;
 		_particle2.renderer.sortingLayerName = "EffectStars";
 		
-		_maxEmissionRate2 = _particle.GetComponent<ParticleSystem>().emissionRate;
-		_maxEmissionRate = _particle2.GetComponent<ParticleSystem>().emissionRate;
+		_maxEmissionRate = _particle.GetComponent<ParticleSystem>().emissionRate;
+		_maxEmissionRate2 = _particle2.GetComponent<ParticleSystem>().emissionRate;
 	}
 	
 	private void InitGameFlow()
@@ -500,7 +503,7 @@ public class GameController : Singleton<GameController>
 	
 	private void OnDropDownHiding()
 	{
-		StopCoroutine(HideDropDownAfterDelay(5.0f));
+		StopCoroutine("HideDropDownInDelay");
 		SetIsTouchEnabled(true);
 
 		if(_monster != null)
@@ -876,7 +879,7 @@ public class GameController : Singleton<GameController>
 				{			
 					_dropDownMenu.ShowDropDownForGallery(); 
 					
-					StartCoroutine(HideDropDownInDelay(5.0f));
+					StartCoroutine("HideDropDownInDelay", 5.0f);
 				}
 			}
 		};

@@ -188,6 +188,7 @@ public class GameVertex   {
 	/// </summary>
 	public void Destroy() {
 		StopAllAnimations();
+		StopMovingAnimation();
 		UnityEngine.Object.Destroy(BIG_VERTEX);
 		_numbers.Clear();
 	}
@@ -444,10 +445,10 @@ public class GameVertex   {
 		Color cl = renderer.material.color;
 		renderer.material.color = new Color(cl.r, cl.g, cl.b, 0);
 
-		// Fades back to the colour the material had before being zeroed, not to a fixed alpha of
-		// 1.
+		// Fades back to the material's colour at full alpha, so a fade-in cut short by another
+		// call still ends fully visible.
 		HOTween.To(renderer.material, 0.30f, new TweenParms()
-		   .Prop("color", cl)
+		   .Prop("color", new Color(cl.r, cl.g, cl.b, 1))
 		   .Ease(EaseType.EaseInOutQuad)
 		   .OnComplete(ShowNumberAnimated));
 
@@ -522,9 +523,9 @@ public class GameVertex   {
 		float angleAmount = 180.0f * Mathf.Deg2Rad;
 		float moveSpeed = QualitySetter.ApplyQuality(10);
 		Vector2 prevP = Vector2.zero;
-		Vector2 p = new Vector2(this.BIG_VERTEX.transform.position.x, this.BIG_VERTEX.transform.position.y);
-		// The start angle comes from the dot's position relative to the world origin, not relative
-		// to the removal centre.
+		Vector2 p = new Vector2(this.BIG_VERTEX.transform.position.x - center.x, this.BIG_VERTEX.transform.position.y - center.y);
+		// The start angle comes from the dot's position relative to the removal centre, which the
+		// spiral turns around.
 		p.Normalize();
 		float distance = Vector2.Distance(this.BIG_VERTEX.transform.position, center);
 		// Dots already closer than one quality unit skip the spiral and shrink straight into the
@@ -546,7 +547,7 @@ public class GameVertex   {
 	
 
 
-		Sequence sequence = new Sequence(new SequenceParms().Id("sequence_RemoveDot").OnComplete(OnDotRemovingAnimationComplete));
+		Sequence sequence = new Sequence(new SequenceParms().Id("sequence_RemoveDot" + ID).OnComplete(OnDotRemovingAnimationComplete));
 		for (int i = 0; i < n; i++) {
 			a += angleStep * dir;
 			float duration = 0;
@@ -621,7 +622,7 @@ public class GameVertex   {
 		// it.
 		var sequences = HOTween.GetTweensById("sequence_RemoveAndScaleDot", true);
 		sequences.ForEach(t => t.Kill());
-		sequences = HOTween.GetTweensById("sequence_RemoveDot", true);
+		sequences = HOTween.GetTweensById("sequence_RemoveDot" + ID, true);
 		sequences.ForEach(t => t.Kill());
 		var tweens = HOTween.GetTweenersByTarget(VertexSprite.GetComponent<SpriteRenderer>().material, true);
 		tweens.ForEach(t => t.Kill());
@@ -662,7 +663,7 @@ public class GameVertex   {
 
 		var sequences = HOTween.GetTweensById("sequence_RemoveAndScaleDot", true);
 		sequences.ForEach(t => t.Pause());
-		sequences = HOTween.GetTweensById("sequence_RemoveDot", true);
+		sequences = HOTween.GetTweensById("sequence_RemoveDot" + ID, true);
 		sequences.ForEach(t => t.Pause());
 		var tweens = HOTween.GetTweenersByTarget(VertexSprite.GetComponent<SpriteRenderer>().material, true);
 		tweens.ForEach(t => t.Pause());
@@ -676,39 +677,37 @@ public class GameVertex   {
 	private void ResumeAllAnimationsForNumber() {
 		_numbers.ForEach(n => {
 			var tweens = HOTween.GetTweenersByTarget(n.GetComponent<SpriteRenderer>().material, true);
-			// Resuming calls Rewind, which returns tweens to their start rather than continuing
-			// from the paused point.
-			tweens.ForEach(t => t.Rewind());
+			tweens.ForEach(t => t.Play());
 		});
 	}
 
 	//резьюм анимаций
 	public void ResumeMovingAnimation() {
 		var tweens = HOTween.GetTweenersByTarget(BIG_VERTEX.transform, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 	}
 
 	//резьюм анимаций
 	private void ResumeAllAnimationsForVertexSprite() {
 		var tweens = HOTween.GetTweenersByTarget(HighlightVertexSprite.transform, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 	}
 
 	//резьюм анимаций
 	private void ResumeAllAnimationsForObjectForScaling() {
 		var tweens = HOTween.GetTweenersByTarget(_objectForScaling.transform, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 	}
 
 	//резьюм анимаций
 	private void ResumeAllAnimations() {
 
 		var sequences = HOTween.GetTweensById("sequence_RemoveAndScaleDot", true);
-		sequences.ForEach(t => t.Rewind());
-		sequences = HOTween.GetTweensById("sequence_RemoveDot", true);
-		sequences.ForEach(t => t.Rewind());
+		sequences.ForEach(t => t.Play());
+		sequences = HOTween.GetTweensById("sequence_RemoveDot" + ID, true);
+		sequences.ForEach(t => t.Play());
 		var tweens = HOTween.GetTweenersByTarget(VertexSprite.GetComponent<SpriteRenderer>().material, true);
-		tweens.ForEach(t => t.Rewind());
+		tweens.ForEach(t => t.Play());
 
 		ResumeAllAnimationsForNumber();
 		ResumeAllAnimationsForVertexSprite();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -42,5 +43,63 @@ public class PuzzleClassesTests
         Assert.Equal(CustomGraph.Vertex.VertexTypes.Default, graph.GetVertex(4).Type);
         Assert.Equal("{ 1 <-> 2 } { 2 <-> 3 } { 3 <-> 1 } { 3 <-> 4 }", string.Join(" ", graph.GetEdges()));
         Assert.Equal(new Vector2(0, 0.5f), graph.config.GetCustomPosition());
+    }
+
+    [Fact]
+    public void LevelParserTurnsTheLayoutAboutItsCentre()
+    {
+        Play.Begin();
+        var parser = new GameObject("Parser").AddComponent<GameLevelsParser>();
+        typeof(GameLevelsParser).GetField("_jsonData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(parser,
+            new JSONObject("{\"vertices\": {\"1\": {\"x\": 2, \"y\": 1}, \"2\": {\"x\": 6, \"y\": 1}, \"3\": {\"x\": 6, \"y\": 4}}}"));
+
+        List<VertexInfo> turned = parser.LevelVertices;
+
+        // A turn keeps the distances between the vertices: 4, 3 and 5 before quality scaling.
+        float unit = QualitySetter.ApplyQuality(new Vector2(1, 0)).x;
+        Assert.Equal(4 * unit, Vector2.Distance(turned[0].position, turned[1].position), 2);
+        Assert.Equal(3 * unit, Vector2.Distance(turned[1].position, turned[2].position), 2);
+        Assert.Equal(5 * unit, Vector2.Distance(turned[0].position, turned[2].position), 2);
+    }
+
+    [Fact]
+    public void RemovingDotsSpiralToTheirEndThroughAPauseAndAnotherDotsStop()
+    {
+        Play.FromStart();
+        Transform rune = new GameObject("Rune").transform;
+        var paused = new GameVertex(new VertexInfo { ID = 1, position = new Vector2(0, 3) }, rune, Vector3.one);
+        var stopped = new GameVertex(new VertexInfo { ID = 2, position = new Vector2(0, -3) }, rune, Vector3.one);
+        int removed = 0;
+        paused.Event_DotRemovingAnimationComplete += (s, e) => removed++;
+        paused.RunDotRemovingAnimation(Vector3.zero);
+        stopped.RunDotRemovingAnimation(Vector3.zero);
+
+        Engine.Run(0.3f);
+        paused.PauseVertex();
+        Vector3 at = paused.CurrentPosition;
+        Engine.Run(0.3f);
+        paused.ResumeVertex();
+        stopped.StopAllAnimations();
+        Engine.Step();
+        Assert.True(Vector3.Distance(at, paused.CurrentPosition) < 0.2f);
+
+        Engine.Run(5f);
+        Assert.Equal(1, removed);
+    }
+
+    [Fact]
+    public void RemovingDotSpiralsFromWhereItStandsAroundTheCentre()
+    {
+        Play.FromStart();
+        var dot = new GameVertex(new VertexInfo { ID = 1, position = new Vector2(0, -0.5f) }, new GameObject("Rune").transform, Vector3.one);
+        var centre = new Vector3(0, -2, 0);
+        dot.RunDotRemovingAnimation(centre);
+
+        // Its first steps go round the centre at about its distance of 1.5, not across it.
+        for (int frame = 0; frame < 12; frame++)
+        {
+            Engine.Step();
+            Assert.True(Vector3.Distance(dot.CurrentPosition, centre) > 1.4f);
+        }
     }
 }
