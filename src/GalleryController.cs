@@ -337,7 +337,7 @@ public class GalleryController : MonoBehaviour
         SpriteRenderer child_sp = _congratText.AddComponent<SpriteRenderer>();
         if (MonsterManager.IsAdultVersion)
         {
-            child_sp.sprite = Singleton<TPSpritePool>.Instance["gallery_congratText"];
+            child_sp.sprite = Singleton<TPSpritePool>.Instance["gallery_congratText.png"];
         }
         else
         {
@@ -394,15 +394,21 @@ public class GalleryController : MonoBehaviour
             // Unsubscribes at once, so further touches during the fade do nothing.
             EasyTouch.On_TouchStart -= new EasyTouch.TouchStartHandler(On_TouchStart);
             SpriteRenderer child_sp = _bluredBg.GetComponent<SpriteRenderer>();
+            // A background still fading in stops, so the text that its fade-in would create never
+            // comes.
+            HOTween.Kill(child_sp);
             
             // Both fades last 0.5 seconds. Only the background's completion deletes the objects
             // and re-enables monsters.
             HOTween.To(child_sp, 0.5f, new TweenParms().Prop("color", new Color(child_sp.color.r, child_sp.color.g, child_sp.color.b, 0)).Ease(EaseType.Linear).
                 OnComplete(DeleteCongrat));
             
-            SpriteRenderer child_sp2 = _congratText.GetComponent<SpriteRenderer>();
-            
-            HOTween.To(child_sp2, 0.5f, new TweenParms().Prop("color", new Color(child_sp2.color.r, child_sp2.color.g, child_sp2.color.b, 0)).Ease(EaseType.Linear));
+            if (_congratText != null)
+            {
+                SpriteRenderer child_sp2 = _congratText.GetComponent<SpriteRenderer>();
+                
+                HOTween.To(child_sp2, 0.5f, new TweenParms().Prop("color", new Color(child_sp2.color.r, child_sp2.color.g, child_sp2.color.b, 0)).Ease(EaseType.Linear));
+            }
             
             DropDownMenu dropdown = FindObjectOfType<DropDownMenu>();
             dropdown.ShowButton(0.5f);
