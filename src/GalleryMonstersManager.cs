@@ -302,13 +302,18 @@ public class GalleryMonstersManager : MonoBehaviour
 					delegate(object s, System.EventArgs e) 
 					{
 					
-					// CountOfMonsterToRepaint is set in UpdateMonsters. Music comes back up to 0.2
-					// only when the last monster in that batch has finished repainting.
+					// CountOfMonsterToRepaint is set in UpdateMonsters. Music comes back up to 0.2,
+					// and listeners are told, only when the last monster in that batch has finished
+					// repainting.
 					CountOfMonsterToRepaint--;
 					
 					if (CountOfMonsterToRepaint == 0)
 					{
 						Singleton<AudioController>.Instance.SetBackgroundMusicVolume(0.2f);
+						if (Event_AllNeededMonstersRepainted != null)
+						{
+							Event_AllNeededMonstersRepainted(this, null);
+						}
 					}
 					
 					

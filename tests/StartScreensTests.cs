@@ -55,7 +55,10 @@ public class StartScreensTests
         Assert.Contains("alpha 1", Line(gallery, "Dark/Monster/Body 'm41_body_dark' at (3, 3."));
         Assert.DoesNotContain("'m41_body'", gallery);
 
+        int told = 0;
+        Object.FindObjectOfType<GalleryMonstersManager>().Event_AllNeededMonstersRepainted += (s, e) => told++;
         string repainted = Play.Dump("wait 4");
+        Assert.Equal(1, told);
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(4));
         Assert.Contains("alpha 1 ", Line(repainted, "Normal/Monster/Body 'm12_body'"));
         Assert.Contains("alpha 0 ", Line(repainted, "Dark/Monster/Body 'm12_body_dark'"));
