@@ -57,8 +57,11 @@ public class MonsterShowingController : MonoBehaviour
 
 	void OnDestroy()
 	{
-		_dropDownMenu.OnDropDownShowing -= OnDropDownShowingEvent;
-		_dropDownMenu.OnDropDownHiding -= OnDropDownHididngEvent;
+		if (_dropDownMenu != null)
+		{
+			_dropDownMenu.OnDropDownShowing -= OnDropDownShowingEvent;
+			_dropDownMenu.OnDropDownHiding -= OnDropDownHididngEvent;
+		}
 	}
 
 	public void ShowButton()

@@ -146,6 +146,22 @@ public class StartScreensTests
     }
 
     [Fact]
+    public void MonsterShowWithoutADropDownMenuGoesCleanly()
+    {
+        Play.FromStart();
+        GameObject show = new GameObject("MonsterShowingController");
+        GameObject close = new GameObject("ButtonClose");
+        close.AddComponent<SpriteRenderer>();
+        close.AddComponent<KitsuneButton>();
+        show.AddComponent<MonsterShowingController>().ButtonClose = close;
+        Engine.Step();
+
+        Object.Destroy(show);
+        Engine.Step();
+        Assert.DoesNotContain("Error:", Play.Log);
+    }
+
+    [Fact]
     public void BackKeyLeavesAboutAndTheGalleryForTheMenuAndTheMonsterForTheGallery()
     {
         Play.FromStartWith("finished", "current");
