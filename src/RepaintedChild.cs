@@ -283,10 +283,11 @@ public class RepaintedChild : MonoBehaviour
 				fogAnimator.RemoveClouds();
 				HOTween.To(this, 4f, new TweenParms().Delay(1f).Prop("Opacity", 0f).Ease(EaseType.Linear));
 			}
-		} else
+		} else if (!IsNotGalleryObject)
 		{
-			// After the cross-fade the light sprite becomes the main sprite at full alpha and the
-			// helper is no longer needed.
+			// After the cross-fade a gallery object's light sprite becomes its main sprite at full
+			// alpha and the helper is no longer needed. Other objects keep the helper, which
+			// RepaintNormal and RepaintLight fade.
 			var sp = GetComponent<SpriteRenderer>();
 			sp.sprite = LightSprite;
 			sp.color = new Color(sp.color.r, sp.color.g, sp.color.b, 1);

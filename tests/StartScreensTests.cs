@@ -146,6 +146,19 @@ public class StartScreensTests
     }
 
     [Fact]
+    public void WorldRepaintedBeforeTheGameIsCompletedTurnsNormalAgain()
+    {
+        Play.FromStartWith("finished", "current");
+        Play.Input(Play.ToMenu);
+        RepaintingController world = GameObject.Find("RepaintingController").GetComponent<RepaintingController>();
+        Assert.Contains("WorldSky/Helper 'world_sky_1' at (0, 0) alpha 1", Play.Dump("wait " + (world.Repaint() + 1)));
+
+        world.RepaintNormal();
+        Assert.Contains("WorldSky 'world_sky' at (0, 0) alpha 1", Play.Dump("wait 1.5"));
+        Assert.DoesNotContain("Error:", Play.Log);
+    }
+
+    [Fact]
     public void MonsterShowWithoutADropDownMenuGoesCleanly()
     {
         Play.FromStart();
