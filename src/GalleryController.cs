@@ -292,7 +292,7 @@ public class GalleryController : MonoBehaviour
         _blinks.transform.rotation = newEuler * Quaternion.Euler(0, 0, 20);
 
         float animDur = 2.0f;
-        HOTween.To(_blinks.transform,animDur, new TweenParms().Prop("localRotation", new Quaternion(0, 0, 0, 0)).Ease(EaseType.Linear));
+        HOTween.To(_blinks.transform,animDur, new TweenParms().Prop("localRotation", new Quaternion(0, 0, 0, 1)).Ease(EaseType.Linear));
         // The same colour is reused with alpha 1, so the fade keeps the sprite's tint.
         c.a = 1;
         HOTween.To(child_sp, animDur, new TweenParms().Prop("color", c).Ease( EaseType.Linear));

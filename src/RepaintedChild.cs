@@ -99,12 +99,14 @@ public class RepaintedChild : MonoBehaviour
 				r.color = new Color(r.color.r, r.color.g, r.color.b, 0);
 				_helper.transform.parent = gameObject.transform;
 				_helper.transform.localPosition = new Vector3(0f, 0f, 0f);
-				_helper.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);	
+				_helper.transform.localRotation = new Quaternion(0f, 0f, 0f, 1f);	
 			}
 		} else
 		{
 			ParticleSystem ps = GetComponent<ParticleSystem>();
-			if (ps != null)
+			// Only the first call records the rate: a later one would take a rate already scaled
+			// by Opacity.
+			if (ps != null && _startEmissionRate < 0)
 			{
 				_startEmissionRate = ps.emissionRate;
 			}
