@@ -84,11 +84,11 @@ public class GalleryMonster : MonoBehaviour {
 	}
 
 	#region Animators
-	private void OnEnabled() {
+	private void OnEnable() {
 		MonsterAnimator.enabled = true;
 	}
 
-	private void OnDisabled() {
+	private void OnDisable() {
 		MonsterAnimator.enabled = false;
 	}
 
