@@ -99,12 +99,14 @@ public class RepaintedChild : MonoBehaviour
 				r.color = new Color(r.color.r, r.color.g, r.color.b, 0);
 				_helper.transform.parent = gameObject.transform;
 				_helper.transform.localPosition = new Vector3(0f, 0f, 0f);
-				_helper.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);	
+				_helper.transform.localRotation = new Quaternion(0f, 0f, 0f, 1f);	
 			}
 		} else
 		{
 			ParticleSystem ps = GetComponent<ParticleSystem>();
-			if (ps != null)
+			// Only the first call records the rate: a later one would take a rate already scaled
+			// by Opacity.
+			if (ps != null && _startEmissionRate < 0)
 			{
 				_startEmissionRate = ps.emissionRate;
 			}
@@ -283,10 +285,11 @@ public class RepaintedChild : MonoBehaviour
 				fogAnimator.RemoveClouds();
 				HOTween.To(this, 4f, new TweenParms().Delay(1f).Prop("Opacity", 0f).Ease(EaseType.Linear));
 			}
-		} else
+		} else if (!IsNotGalleryObject)
 		{
-			// After the cross-fade the light sprite becomes the main sprite at full alpha and the
-			// helper is no longer needed.
+			// After the cross-fade a gallery object's light sprite becomes its main sprite at full
+			// alpha and the helper is no longer needed. Other objects keep the helper, which
+			// RepaintNormal and RepaintLight fade.
 			var sp = GetComponent<SpriteRenderer>();
 			sp.sprite = LightSprite;
 			sp.color = new Color(sp.color.r, sp.color.g, sp.color.b, 1);

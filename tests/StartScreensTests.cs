@@ -55,7 +55,10 @@ public class StartScreensTests
         Assert.Contains("alpha 1", Line(gallery, "Dark/Monster/Body 'm41_body_dark' at (3, 3."));
         Assert.DoesNotContain("'m41_body'", gallery);
 
+        int told = 0;
+        Object.FindObjectOfType<GalleryMonstersManager>().Event_AllNeededMonstersRepainted += (s, e) => told++;
         string repainted = Play.Dump("wait 4");
+        Assert.Equal(1, told);
         Assert.Equal(MenuElementState.Finished, MenuData.Instance.LevelState(4));
         Assert.Contains("alpha 1 ", Line(repainted, "Normal/Monster/Body 'm12_body'"));
         Assert.Contains("alpha 0 ", Line(repainted, "Dark/Monster/Body 'm12_body_dark'"));
@@ -88,9 +91,7 @@ public class StartScreensTests
     [Fact]
     public void BossRepaintsTheWorldLightWithCongratulationsAndLaterGalleriesStayLight()
     {
-        Play.FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
-        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
-        Play.Solve();
+        PlayBoss();
         Assert.Contains("evil", Line(Play.Dump("wait 7.5"), "sounds"));
         string congrats = Play.Dump("wait 17.5");
         Assert.Contains("Analytics: RepaintWorld", congrats);
@@ -125,6 +126,63 @@ public class StartScreensTests
         // The drop-down opens again while the button still rises after its first closing.
         string toggled = Play.Dump("tap 3.2 4.5\nwait 0.5\ntap 3.2 4.5\nwait 0.5\ntap 3.2 4.5\nwait 0.5\ntap 3.2 4.5\nwait 3");
         Assert.Equal(place, Line(toggled, "ButtonMoreGames"));
+    }
+
+    [Fact]
+    public void CongratulationsShowTheAdultTextAndLeavingWhileTheyFadeInReachesTheMenu()
+    {
+        PlayBoss();
+        // The adult version is the manager's flag. Set before the repaint, it would hold the repaint
+        // back for sprites that nothing here downloads, so it is set once the repaint has begun.
+        Assert.Contains("Analytics: RepaintWorld", Play.Dump("wait 16.5"));
+        Object.FindObjectOfType<GalleryMonstersManager>().IsAdultVersion = true;
+        Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", Play.Dump("wait 8.5"));
+
+        PlayBoss();
+        Assert.Contains("GalleryController/BluredBg 'galleryBlur' at (0, 0) alpha 0.5", Play.Dump("wait 20.5"));
+        string menu = Play.Dump("key escape\nwait 6");
+        Assert.Contains("Analytics: EnteredScene MainScene", menu);
+        Assert.DoesNotContain("CongratText", menu);
+        Assert.DoesNotContain("Error:", Play.Log);
+    }
+
+    /// <summary>
+    /// With every level finished, opens the boss from the menu's last page and solves it.
+    /// </summary>
+    private static void PlayBoss()
+    {
+        Play.FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
+        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        Play.Solve();
+    }
+
+    [Fact]
+    public void WorldRepaintedBeforeTheGameIsCompletedTurnsNormalAgain()
+    {
+        Play.FromStartWith("finished", "current");
+        Play.Input(Play.ToMenu);
+        RepaintingController world = GameObject.Find("RepaintingController").GetComponent<RepaintingController>();
+        Assert.Contains("WorldSky/Helper 'world_sky_1' at (0, 0) alpha 1", Play.Dump("wait " + (world.Repaint() + 1)));
+
+        world.RepaintNormal();
+        Assert.Contains("WorldSky 'world_sky' at (0, 0) alpha 1", Play.Dump("wait 1.5"));
+        Assert.DoesNotContain("Error:", Play.Log);
+    }
+
+    [Fact]
+    public void MonsterShowWithoutADropDownMenuGoesCleanly()
+    {
+        Play.FromStart();
+        GameObject show = new GameObject("MonsterShowingController");
+        GameObject close = new GameObject("ButtonClose");
+        close.AddComponent<SpriteRenderer>();
+        close.AddComponent<KitsuneButton>();
+        show.AddComponent<MonsterShowingController>().ButtonClose = close;
+        Engine.Step();
+
+        Object.Destroy(show);
+        Engine.Step();
+        Assert.DoesNotContain("Error:", Play.Log);
     }
 
     [Fact]
