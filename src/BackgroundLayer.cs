@@ -64,7 +64,7 @@ public class BackgroundLayer : MonoBehaviour
                     Transform newChild = Instantiate(child) as Transform;
                     if (newChild != null)
                     {
-                        newChild.localPosition = child.localPosition + new Vector3(j * CanvasWidth, 0, 0);
+                        newChild.position = child.position + new Vector3(j * CanvasWidth, 0, 0);
                         children.Add(newChild);
                     }
                     else
@@ -110,8 +110,8 @@ public class BackgroundLayer : MonoBehaviour
 
             _childrenTable[key].ForEach(c => 
                 {
-                    // Positions were set while unparented, so after reparenting under a root at
-                    // the origin they are reinterpreted as local positions.
+                    // Reparenting keeps the world positions, so copies and original keep their
+                    // offsets from the layer under its root.
                     c.parent = rootChild.transform;
                     c.gameObject.layer = rootChild.layer;
 
@@ -138,14 +138,19 @@ public class BackgroundLayer : MonoBehaviour
                     c.transform.localPosition = tempPosition;
                 });
 
-            // Every direct child must have a ScrollTarget; otherwise the lines below throw.
+            // A child without a ScrollTarget was not duplicated; its layer scrolls with the
+            // defaults and does not wrap.
             ScrollTarget scrollTarget = _childrenTable[key][0].GetComponent<ScrollTarget>();
 
             BackgroundSprite backgroundScroller = rootChild.AddComponent<BackgroundSprite>();
             backgroundScroller.CanvasWidth = CanvasWidth;
-            backgroundScroller.ParalaxFactor = scrollTarget.ParalaxFactor;
-            backgroundScroller.Duplicate = scrollTarget.Duplicate;
-            backgroundScroller.StickToRoot = scrollTarget.StickToRoot;
+            backgroundScroller.Duplicate = false;
+            if (scrollTarget != null)
+            {
+                backgroundScroller.ParalaxFactor = scrollTarget.ParalaxFactor;
+                backgroundScroller.Duplicate = scrollTarget.Duplicate;
+                backgroundScroller.StickToRoot = scrollTarget.StickToRoot;
+            }
         }
     }
 }

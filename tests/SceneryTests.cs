@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The world's scenery: the paged strip of background layers, the tiled sheets, the anchored
+/// objects and the fog.
+/// </summary>
+public class SceneryTests
+{
+    private static void Setup()
+    {
+        Play.Begin();
+        GameObject cameraObject = new GameObject("Main Camera");
+        cameraObject.tag = "MainCamera";
+        cameraObject.transform.position = new Vector3(0, 0, -10);
+        cameraObject.AddComponent<Camera>().orthographic = true;
+        new GameObject("EasyTouch").AddComponent<EasyTouch>();
+    }
+
+    /// <summary>
+    /// A strip at the given place with a layer for each name, each with a ScrollTarget of the
+    /// given parallax factor unless it is 0, after its first frames.
+    /// </summary>
+    private static GridScroll Strip(Vector3 at, params (string name, float factor, bool stuck)[] layers)
+    {
+        GameObject dynamic = new GameObject("Dynamic");
+        dynamic.transform.position = at;
+        dynamic.AddComponent<BackgroundLayer>();
+        GridScroll scroll = dynamic.AddComponent<GridScroll>();
+        scroll.BlockDrag = true;
+        foreach (var layer in layers)
+        {
+            GameObject child = new GameObject(layer.name);
+            child.transform.parent = dynamic.transform;
+            child.transform.localPosition = Vector3.zero;
+            if (layer.factor != 0)
+            {
+                ScrollTarget target = child.AddComponent<ScrollTarget>();
+                target.ParalaxFactor = layer.factor;
+                target.StickToRoot = layer.stuck;
+            }
+        }
+        Engine.Run(0.1f);
+        return scroll;
+    }
+
+    /// <summary>
+    /// The world x of each copy of a layer, from left to right.
+    /// </summary>
+    private static float[] Copies(string layer)
+    {
+        Transform root = GameObject.Find(layer + "(root)").transform;
+        return Enumerable.Range(0, root.childCount).Select(i => root.GetChild(i).position.x).OrderBy(x => x).ToArray();
+    }
+
+    [Fact]
+    public void LayerAwayFromTheOriginKeepsItsCopiesAroundItAndALayerWithoutScrollTargetStillScrolls()
+    {
+        Setup();
+        Strip(new Vector3(10, 0, 0), ("plain", 0f, false), ("castle", 0.5f, false));
+        float width = GameObject.Find("Dynamic").GetComponent<BackgroundLayer>().CanvasWidth;
+
+        Assert.Equal(new[] { 10 - width, 10, 10 + width }, Copies("castle"));
+        Assert.Equal(0.5f, GameObject.Find("castle(root)").GetComponent<BackgroundSprite>().ParalaxFactor);
+        Assert.NotNull(GameObject.Find("plain(root)").GetComponent<BackgroundSprite>());
+    }
+}
