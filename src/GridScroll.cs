@@ -589,8 +589,7 @@ public class GridScroll : MonoBehaviour
     }
 
     /// <summary>
-    /// Inside the loop, delta is overwritten by each stuck layer. Later sprites in the list
-    /// therefore receive the last recomputed value, not the argument.
+    /// Every layer moves by the given delta, except stuck layers, which compute their own shift.
     /// </summary>
     public void ScrollLeft(float t, float delta)
     {
@@ -598,15 +597,16 @@ public class GridScroll : MonoBehaviour
         
         foreach (BackgroundSprite backgroundSprite in _backgroundSprites)
         {
+            float layerDelta = delta;
             if (backgroundSprite.StickToRoot)
             {
                 string name = backgroundSprite.transform.name;
                 float desiredCanvasCoord = _rootCanvasPosition + delta + _stickedDelta[name];
-                delta = desiredCanvasCoord - _stickedChildren[name][_canvasIndex].position.x;
-                delta /= backgroundSprite.ParalaxFactor;
+                layerDelta = desiredCanvasCoord - _stickedChildren[name][_canvasIndex].position.x;
+                layerDelta /= backgroundSprite.ParalaxFactor;
             }
 
-            backgroundSprite.MoveBy(delta, t, EaseType.EaseOutQuint);
+            backgroundSprite.MoveBy(layerDelta, t, EaseType.EaseOutQuint);
         }
     }
 
@@ -616,15 +616,16 @@ public class GridScroll : MonoBehaviour
 
         foreach (BackgroundSprite backgroundSprite in _backgroundSprites)
         {
+            float layerDelta = delta;
             if (backgroundSprite.StickToRoot)
             {
                 string name = backgroundSprite.transform.name;
                 float desiredCanvasCoord = _rootCanvasPosition + delta + _stickedDelta[name];
-                delta = desiredCanvasCoord - _stickedChildren[name][_canvasIndex].position.x;
-                delta /= backgroundSprite.ParalaxFactor;
+                layerDelta = desiredCanvasCoord - _stickedChildren[name][_canvasIndex].position.x;
+                layerDelta /= backgroundSprite.ParalaxFactor;
             }
 
-            backgroundSprite.MoveBy(delta, t, EaseType.EaseOutQuint);
+            backgroundSprite.MoveBy(layerDelta, t, EaseType.EaseOutQuint);
         }
     }
 

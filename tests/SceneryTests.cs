@@ -65,4 +65,23 @@ public class SceneryTests
         Assert.Equal(0.5f, GameObject.Find("castle(root)").GetComponent<BackgroundSprite>().ParalaxFactor);
         Assert.NotNull(GameObject.Find("plain(root)").GetComponent<BackgroundSprite>());
     }
+
+    [Fact]
+    public void ScrollByAGivenDeltaMovesEveryLayerByItWhenAStuckLayerComesFirst()
+    {
+        Setup();
+        GridScroll scroll = Strip(Vector3.zero, ("stuck", 0.5f, true), ("castle", 1f, false));
+        float[] before = Copies("castle");
+
+        scroll.ScrollLeft(0.1f, 2f);
+        Engine.Run(0.5f);
+        Assert.Equal(before.Select(x => x + 2), Copies("castle"));
+        Assert.Equal(Copies("castle"), Copies("stuck"));
+
+        scroll.ScrollRight(0.1f, -2f);
+        Engine.Run(0.5f);
+        Assert.Equal(before, Copies("castle"));
+        Assert.Equal(before, Copies("stuck"));
+    }
+
 }
