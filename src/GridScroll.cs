@@ -184,6 +184,10 @@ public class GridScroll : MonoBehaviour
             while (EasyTouch.GetTouchCount() != 0)
                 yield return null;
 
+            // The block may have been set again while the fingers were down.
+            if (BlockDrag)
+                yield break;
+
             EasyTouch.On_TouchStart += On_TouchStart;
             EasyTouch.On_TouchDown += On_TouchDown;
             EasyTouch.On_TouchUp += On_TouchUp;

@@ -84,4 +84,32 @@ public class SceneryTests
         Assert.Equal(before, Copies("stuck"));
     }
 
+    [Fact]
+    public void DragBlockSetAgainWhileAFingerIsDownKeepsTheStripStill()
+    {
+        Setup();
+        GridScroll scroll = Strip(Vector3.zero, ("castle", 1f, false));
+        float[] before = Copies("castle");
+
+        Engine.Fingers.Add(Camera.main.WorldToScreenPoint(Vector3.zero));
+        Engine.Step();
+        scroll.BlockDrag = false;
+        Engine.Step();
+        scroll.BlockDrag = true;
+        Engine.Step();
+        Engine.Fingers.Clear();
+        Engine.Run(0.1f);
+        Engine.Fingers.Add(Camera.main.WorldToScreenPoint(Vector3.zero));
+        for (int x = 1; x <= 4; x++)
+        {
+            Engine.Step();
+            Engine.Fingers[0] = Camera.main.WorldToScreenPoint(new Vector3(x, 0, 0));
+        }
+        Engine.Step();
+        Engine.Fingers.Clear();
+        Engine.Run(0.5f);
+
+        Assert.Equal(before, Copies("castle"));
+    }
+
 }
