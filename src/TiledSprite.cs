@@ -62,7 +62,10 @@ public class TiledSprite : MonoBehaviour
             _tiledY = TiledY;
             _useCustomValue = UseCustomValue;
             _desiredValueX = DesiredValueX;
+            _desiredValueY = DesiredValueY;
             Tile();
+            // The new tiles start white, so they take the colour whether or not it changed.
+            UpdateColor();
         }
         if (_spriteColor != SpriteColor)
         {
@@ -85,6 +88,7 @@ public class TiledSprite : MonoBehaviour
         return _tiledX != TiledX ||
                _tiledY != TiledY ||
                Math.Abs(_desiredValueX - DesiredValueX) > .0001f ||
+               Math.Abs(_desiredValueY - DesiredValueY) > .0001f ||
                _useCustomValue != UseCustomValue;
     }
 

@@ -112,4 +112,27 @@ public class SceneryTests
         Assert.Equal(before, Copies("castle"));
     }
 
+    [Fact]
+    public void TiledSheetRetilesToANewHeightInItsColour()
+    {
+        Setup();
+        QualitySettings.SetQualityLevel(QualitySetter.QualityLevelIpad, true);
+        Singleton<TPSpritePool>.Instance.LoadAtlas("Common/common_info", multipack: true);
+        GameObject sheet = new GameObject("Sheet");
+        sheet.AddComponent<SpriteRenderer>();
+        TiledSprite tiled = sheet.AddComponent<TiledSprite>();
+        tiled.UseCustomValue = true;
+        tiled.DesiredValueX = 2.56f;
+        tiled.DesiredValueY = 2.56f;
+        tiled.SpriteColor = new Color(0f, 0f, 0f, 0.5f);
+        Engine.Step();
+
+        tiled.DesiredValueY = 3 * 2.56f;
+        Engine.Run(0.1f);
+
+        GameObject top = GameObject.Find("Sheet (3 of 3)");
+        Assert.NotNull(top);
+        Assert.Equal(tiled.SpriteColor, top.GetComponent<SpriteRenderer>().color);
+    }
+
 }
