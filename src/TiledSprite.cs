@@ -98,6 +98,8 @@ public class TiledSprite : MonoBehaviour
         // destroy.
         RemoveAllExistingTiles();
         _sprites.Clear();
+        // Drawn itself again unless a tiling below hides it behind its tiles.
+        _renderer.enabled = true;
 
         if (_tiledX && _tiledY)
         {
@@ -224,6 +226,7 @@ public class TiledSprite : MonoBehaviour
         foreach (SpriteRenderer childToRemove in _sprites)
         {
             Destroy(childToRemove.gameObject);
+            Destroy(childToRemove.transform.parent.gameObject);
         }
     }
 }
