@@ -108,7 +108,7 @@ public class RelativePosition : MonoBehaviour
         }
 
         // Children are shifted only when a size is known; turning the flag off shifts them back by
-        // the same amount, so the pivot must not change in between.
+        // the same amount, and a new pivot first takes the old pivot's shift back.
         if (_affectChildren != AffectChildren)
         {
             _affectChildren = (_useRenderer || _useCustomSize) && AffectChildren;
@@ -117,6 +117,12 @@ public class RelativePosition : MonoBehaviour
         }
         if (_childrenPivot != ChildrenPivot)
         {
+            if (_affectChildren)
+            {
+                _affectChildren = false;
+                DoAffectChildren();
+                _affectChildren = true;
+            }
             _childrenPivot = ChildrenPivot;
             if (_affectChildren)
             {

@@ -135,4 +135,27 @@ public class SceneryTests
         Assert.Equal(tiled.SpriteColor, top.GetComponent<SpriteRenderer>().color);
     }
 
+    [Fact]
+    public void ChildrenFollowANewPivotAndGoBackWhenNoLongerAffected()
+    {
+        Setup();
+        GameObject anchor = new GameObject("Anchor");
+        Transform child = new GameObject("Child").transform;
+        child.parent = anchor.transform;
+        RelativePosition relative = anchor.AddComponent<RelativePosition>();
+        relative.UseCustomSize = true;
+        relative.CustomSize = new Vector2(2, 2);
+        relative.AffectChildren = true;
+        relative.ChildrenPivot = new Vector2(0.5f, 0);
+        Engine.Step();
+
+        relative.ChildrenPivot = new Vector2(1, 0);
+        Engine.Step();
+        Assert.Equal(new Vector3(2, 0, 0), child.localPosition);
+
+        relative.AffectChildren = false;
+        Engine.Step();
+        Assert.Equal(Vector3.zero, child.localPosition);
+    }
+
 }
