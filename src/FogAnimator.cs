@@ -241,8 +241,8 @@ public class FogAnimator : MonoBehaviour
         _isMoveLeft = moveLeft;
         // The congratulation move is a short push of a quality-scaled 0.5 units after 0.2 seconds.
         float finalPos = QualitySetter.ApplyQuality(0.5f);
-        // Divides by the signed MoveSpeed, which the idle loop leaves negative.
-        float finalCongratDuration = finalPos / MoveSpeed;
+        // Divides by the speed's size, as the idle loop leaves MoveSpeed negative.
+        float finalCongratDuration = finalPos / Mathf.Abs(MoveSpeed);
         var sequence = HOTween.To(_transform, finalCongratDuration,
                                   new TweenParms()
                                       .Prop("localPosition", new Vector3(finalPos, 0f, 0f), true)

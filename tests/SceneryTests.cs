@@ -158,4 +158,17 @@ public class SceneryTests
         Assert.Equal(Vector3.zero, child.localPosition);
     }
 
+    [Fact]
+    public void FogHoldsItsOpacityThroughItsCongratulationPush()
+    {
+        Play.FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
+        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        Play.Solve();
+        while (!Play.Log.Contains("RepaintWorld"))
+            Engine.Step();
+
+        // The push takes half a second, and the fog fades out a second after it.
+        string fog = Play.Dump("wait 1.2").Split('\n').First(line => line.Contains("Fog/fog_1"));
+        Assert.Contains("alpha 1 ", fog);
+    }
 }
