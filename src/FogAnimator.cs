@@ -245,7 +245,7 @@ public class FogAnimator : MonoBehaviour
         float finalCongratDuration = finalPos / Mathf.Abs(MoveSpeed);
         var sequence = HOTween.To(_transform, finalCongratDuration,
                                   new TweenParms()
-                                      .Prop("localPosition", new Vector3(finalPos, 0f, 0f), true)
+                                      .Prop("localPosition", new Vector3(_isMoveLeft ? -finalPos : finalPos, 0f, 0f), true)
                                       .OnUpdate(CheckPositions)
                                       .UpdateType(UpdateType.FixedUpdate)
                                       .Ease(EaseType.EaseInOutCubic)
