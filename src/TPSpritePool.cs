@@ -214,7 +214,8 @@ public class TPSpritePool : Singleton<TPSpritePool>
             );
 
             Sprite sprite = Sprite.Create(texture, textureCoord, pivot, 100);
-            sprite.name = key.Substring(0, key.LastIndexOf("."));
+            // A frame name without an extension is the sprite's name as it stands.
+            sprite.name = key.LastIndexOf(".") < 0 ? key : key.Substring(0, key.LastIndexOf("."));
             // A duplicate frame name stops parsing here, so the atlas is never recorded and
             // sprites added before it stay in the pool.
             if (_sprites.ContainsKey(key))

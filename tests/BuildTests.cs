@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +29,26 @@ public class BuildTests
         Singleton<TPSpritePool>.Instance.LoadAtlas("MainScene/menu_info", multipack: true);
 
         Assert.NotNull(Singleton<TPSpritePool>.Instance["boss.png"]);
+    }
+
+    [Fact]
+    public void AtlasWhoseFrameNamesCarryNoExtensionLoadsEveryFrame()
+    {
+        Play.Begin();
+        QualitySettings.SetQualityLevel(QualitySetter.QualityLevelIpad, true);
+        // Resources takes a rooted path as it stands, so the atlas can lie in a folder of its own.
+        string atlas = Path.Combine(Directory.CreateTempSubdirectory("atlas").FullName, "plain_info");
+        File.Copy(Path.Combine(Engine.AssetsPath, "Resources", "Common", "common_0~ipad.bytes"), atlas + "_image~ipad.bytes");
+        File.WriteAllText(atlas + "~ipad.txt", "{\"frames\":{\"dot\":{\"frame\":{\"x\":0,\"y\":0,\"w\":64,\"h\":64}}," +
+            "\"ring\":{\"frame\":{\"x\":64,\"y\":0,\"w\":64,\"h\":64}}},\"meta\":{\"image\":\"plain_info_image~ipad.png\"," +
+            "\"format\":\"RGBA8888\",\"size\":{\"w\":1424,\"h\":256}}}");
+        var pool = Singleton<TPSpritePool>.Instance;
+
+        pool.LoadAtlas(atlas);
+
+        Assert.Equal("dot", pool["dot"].name);
+        Assert.Equal("ring", pool["ring"].name);
+        Assert.True(pool.ContainsAtlas(atlas));
     }
 
     [Fact]
