@@ -68,8 +68,7 @@ public class TPSpritePool : Singleton<TPSpritePool>
     } 
      
     /// <summary>
-    /// With multipack, any loaded key starting with the path counts, so a different atlas sharing
-    /// that prefix also matches.
+    /// With multipack, the atlas counts as loaded once its first part is.
     /// </summary>
     public bool ContainsAtlas(string atlasDataFilePath, bool multipack = false)
     {
@@ -77,7 +76,7 @@ public class TPSpritePool : Singleton<TPSpritePool>
         {
             foreach (var key in _atlases.Keys)
             {
-                if (key.StartsWith(atlasDataFilePath, StringComparison.Ordinal))
+                if (key == MultipackedPath(atlasDataFilePath, 0))
                 {
                     return true;
                 }
@@ -216,12 +215,11 @@ public class TPSpritePool : Singleton<TPSpritePool>
             Sprite sprite = Sprite.Create(texture, textureCoord, pivot, 100);
             // A frame name without an extension is the sprite's name as it stands.
             sprite.name = key.LastIndexOf(".") < 0 ? key : key.Substring(0, key.LastIndexOf("."));
-            // A duplicate frame name stops parsing here, so the atlas is never recorded and
-            // sprites added before it stay in the pool.
+            // A duplicate frame name is skipped; the pool keeps the sprite it already had.
             if (_sprites.ContainsKey(key))
             {
                 Debug.LogError("TPSpritePool already has sprite named <" + key + "> from atlas named <" + _sprites[key].atlasName + ">. Error was raised while parsing atlas <" + atlasKey + ">.");
-                return;
+                continue;
             }
             _sprites.Add(key, new TPSprite(sprite, atlasKey));
         }
