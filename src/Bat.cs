@@ -23,10 +23,10 @@ public class Bat : MonoBehaviour
 
     public void Initialize(Sprite s1, Sprite s2, Vector3 p1, Vector3 p2, Sprite ls1, Sprite ls2)
     {
-        // Both frames start enabled; the first FlipVisibility call sets _isFirstVisible to false
-        // and hides the first frame.
+        // The first frame starts shown and the second hidden; the first FlipVisibility call sets
+        // _isFirstVisible to false and swaps them.
         _r1 = CreateObject(s1, ls1, p1, transform, true);
-        _r2 = CreateObject(s2, ls2, p2, transform, true);
+        _r2 = CreateObject(s2, ls2, p2, transform, false);
 
         _t1 = _r1.transform;
         _t2 = _r2.transform;
