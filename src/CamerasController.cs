@@ -40,9 +40,10 @@ public class CamerasController : Singleton<CamerasController>
 		float endAngle = 135;
 		float angleStep = 0;
 		
-		// With exactly one camera this divides by zero; with five cameras the step is 90 / 4 =
-		// 22.5 degrees, giving 45, 67.5, 90, 112.5, 135.
-		angleStep = (endAngle - startAngle) / (Cameras.Count - 1);
+		// With five cameras the step is 90 / 4 = 22.5 degrees, giving 45, 67.5, 90, 112.5, 135;
+		// a single camera keeps a step of 0 and gets the start angle.
+		if (Cameras.Count > 1)
+			angleStep = (endAngle - startAngle) / (Cameras.Count - 1);
 		
 		// Bubble sort by layer, so list index and field of view follow layer order rather than
 		// child order.
