@@ -62,7 +62,10 @@ public class TiledSprite : MonoBehaviour
             _tiledY = TiledY;
             _useCustomValue = UseCustomValue;
             _desiredValueX = DesiredValueX;
+            _desiredValueY = DesiredValueY;
             Tile();
+            // The new tiles start white, so they take the colour whether or not it changed.
+            UpdateColor();
         }
         if (_spriteColor != SpriteColor)
         {
@@ -85,6 +88,7 @@ public class TiledSprite : MonoBehaviour
         return _tiledX != TiledX ||
                _tiledY != TiledY ||
                Math.Abs(_desiredValueX - DesiredValueX) > .0001f ||
+               Math.Abs(_desiredValueY - DesiredValueY) > .0001f ||
                _useCustomValue != UseCustomValue;
     }
 
@@ -94,6 +98,8 @@ public class TiledSprite : MonoBehaviour
         // destroy.
         RemoveAllExistingTiles();
         _sprites.Clear();
+        // Drawn itself again unless a tiling below hides it behind its tiles.
+        _renderer.enabled = true;
 
         if (_tiledX && _tiledY)
         {
@@ -220,6 +226,7 @@ public class TiledSprite : MonoBehaviour
         foreach (SpriteRenderer childToRemove in _sprites)
         {
             Destroy(childToRemove.gameObject);
+            Destroy(childToRemove.transform.parent.gameObject);
         }
     }
 }
