@@ -4,16 +4,6 @@ using Xunit;
 
 public class MenuClassesTests
 {
-    private static void Setup()
-    {
-        Play.Begin();
-        GameObject cameraObject = new GameObject("Main Camera");
-        cameraObject.tag = "MainCamera";
-        cameraObject.transform.position = new Vector3(0, 0, -10);
-        cameraObject.AddComponent<Camera>().orthographic = true;
-        new GameObject("EasyTouch").AddComponent<EasyTouch>();
-    }
-
     /// <summary>
     /// Levels 1..count, all with the "fox" icon, in the given states (the rest disabled).
     /// </summary>
@@ -57,7 +47,7 @@ public class MenuClassesTests
     [Fact]
     public void LevelButtonShowsTheSpritesOfItsState()
     {
-        Setup();
+        Play.BeginWithCamera();
         MenuController menu = CreateMenu(4, "disabled", "current", "just_completed", "finished");
         menu.Initialize();
 
@@ -74,7 +64,7 @@ public class MenuClassesTests
     [Fact]
     public void ButtonIsClickedByATapOnItsSpriteOnly()
     {
-        Setup();
+        Play.BeginWithCamera();
         GameObject buttonObject = new GameObject("Button");
         buttonObject.transform.position = new Vector3(2, 0, 0);
         buttonObject.AddComponent<SpriteRenderer>();

@@ -29,6 +29,20 @@ public static class Play
     }
 
     /// <summary>
+    /// Begins a world of no scene with only an orthographic main camera and EasyTouch, for a class
+    /// under test that the tests build themselves.
+    /// </summary>
+    public static void BeginWithCamera()
+    {
+        Begin();
+        GameObject cameraObject = new GameObject("Main Camera");
+        cameraObject.tag = "MainCamera";
+        cameraObject.transform.position = new Vector3(0, 0, -10);
+        cameraObject.AddComponent<Camera>().orthographic = true;
+        new GameObject("EasyTouch").AddComponent<EasyTouch>();
+    }
+
+    /// <summary>
     /// Loads the first scene as the start does; what the game prints is kept for Log.
     /// </summary>
     public static void FromStart()

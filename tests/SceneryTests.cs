@@ -8,16 +8,6 @@ using Xunit;
 /// </summary>
 public class SceneryTests
 {
-    private static void Setup()
-    {
-        Play.Begin();
-        GameObject cameraObject = new GameObject("Main Camera");
-        cameraObject.tag = "MainCamera";
-        cameraObject.transform.position = new Vector3(0, 0, -10);
-        cameraObject.AddComponent<Camera>().orthographic = true;
-        new GameObject("EasyTouch").AddComponent<EasyTouch>();
-    }
-
     /// <summary>
     /// A strip at the given place with a layer for each name, each with a ScrollTarget of the
     /// given parallax factor unless it is 0, after its first frames.
@@ -57,7 +47,7 @@ public class SceneryTests
     [Fact]
     public void LayerAwayFromTheOriginKeepsItsCopiesAroundItAndALayerWithoutScrollTargetStillScrolls()
     {
-        Setup();
+        Play.BeginWithCamera();
         Strip(new Vector3(10, 0, 0), ("plain", 0f, false), ("castle", 0.5f, false));
         float width = GameObject.Find("Dynamic").GetComponent<BackgroundLayer>().CanvasWidth;
 
@@ -69,7 +59,7 @@ public class SceneryTests
     [Fact]
     public void ScrollByAGivenDeltaMovesEveryLayerByItWhenAStuckLayerComesFirst()
     {
-        Setup();
+        Play.BeginWithCamera();
         GridScroll scroll = Strip(Vector3.zero, ("stuck", 0.5f, true), ("castle", 1f, false));
         float[] before = Copies("castle");
 
@@ -87,7 +77,7 @@ public class SceneryTests
     [Fact]
     public void DragBlockSetAgainWhileAFingerIsDownKeepsTheStripStill()
     {
-        Setup();
+        Play.BeginWithCamera();
         GridScroll scroll = Strip(Vector3.zero, ("castle", 1f, false));
         float[] before = Copies("castle");
 
@@ -115,7 +105,7 @@ public class SceneryTests
     [Fact]
     public void TiledSheetRetilesToANewHeightInItsColour()
     {
-        Setup();
+        Play.BeginWithCamera();
         QualitySettings.SetQualityLevel(QualitySetter.QualityLevelIpad, true);
         Singleton<TPSpritePool>.Instance.LoadAtlas("Common/common_info", multipack: true);
         GameObject sheet = new GameObject("Sheet");
@@ -138,7 +128,7 @@ public class SceneryTests
     [Fact]
     public void ChildrenFollowANewPivotAndGoBackWhenNoLongerAffected()
     {
-        Setup();
+        Play.BeginWithCamera();
         GameObject anchor = new GameObject("Anchor");
         Transform child = new GameObject("Child").transform;
         child.parent = anchor.transform;
