@@ -107,6 +107,16 @@ public static class Play
     }
 
     /// <summary>
+    /// With every level finished, opens the boss from the menu's last page and solves it.
+    /// </summary>
+    public static void Boss()
+    {
+        FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
+        Input(ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
+        Solve();
+    }
+
+    /// <summary>
     /// The numbers that a dump shows, each with its place as "X Y".
     /// </summary>
     public static Dictionary<string, string> Numbers(string dump)

@@ -151,9 +151,7 @@ public class SceneryTests
     [Fact]
     public void FogHoldsItsOpacityThroughItsCongratulationPush()
     {
-        Play.FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
-        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
-        Play.Solve();
+        Play.Boss();
         while (!Play.Log.Contains("RepaintWorld"))
             Engine.Step();
 

@@ -91,7 +91,7 @@ public class StartScreensTests
     [Fact]
     public void BossRepaintsTheWorldLightWithCongratulationsAndLaterGalleriesStayLight()
     {
-        PlayBoss();
+        Play.Boss();
         Assert.Contains("evil", Line(Play.Dump("wait 7.5"), "sounds"));
         string congrats = Play.Dump("wait 17.5");
         Assert.Contains("Analytics: RepaintWorld", congrats);
@@ -131,29 +131,19 @@ public class StartScreensTests
     [Fact]
     public void CongratulationsShowTheAdultTextAndLeavingWhileTheyFadeInReachesTheMenu()
     {
-        PlayBoss();
+        Play.Boss();
         // The adult version is the manager's flag. Set before the repaint, it would hold the repaint
         // back for sprites that nothing here downloads, so it is set once the repaint has begun.
         Assert.Contains("Analytics: RepaintWorld", Play.Dump("wait 16.5"));
         Object.FindObjectOfType<GalleryMonstersManager>().IsAdultVersion = true;
         Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", Play.Dump("wait 8.5"));
 
-        PlayBoss();
+        Play.Boss();
         Assert.Contains("GalleryController/BluredBg 'galleryBlur' at (0, 0) alpha 0.5", Play.Dump("wait 20.5"));
         string menu = Play.Dump("key escape\nwait 6");
         Assert.Contains("Analytics: EnteredScene MainScene", menu);
         Assert.DoesNotContain("CongratText", menu);
         Assert.DoesNotContain("Error:", Play.Log);
-    }
-
-    /// <summary>
-    /// With every level finished, opens the boss from the menu's last page and solves it.
-    /// </summary>
-    private static void PlayBoss()
-    {
-        Play.FromStartWith(Enumerable.Repeat("finished", 30).ToArray());
-        Play.Input(Play.ToMenu + "\ndrag 2 0 -2 0 0.3\nwait 1\ndrag 2 0 -2 0 0.3\nwait 1\ntap 0 -2.3\nwait 5");
-        Play.Solve();
     }
 
     [Fact]
