@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world's scenery: the paged strip of background layers, the tiled sheets, the anchored
-/// objects and the fog.
+/// The world's scenery: the paged strip of background layers, the tiled sheets and the anchored
+/// objects.
 /// </summary>
 public class SceneryTests
 {
@@ -146,17 +146,5 @@ public class SceneryTests
         relative.AffectChildren = false;
         Engine.Step();
         Assert.Equal(Vector3.zero, child.localPosition);
-    }
-
-    [Fact]
-    public void FogHoldsItsOpacityThroughItsCongratulationPush()
-    {
-        Play.Boss();
-        while (!Play.Log.Contains("RepaintWorld"))
-            Engine.Step();
-
-        // The push takes half a second, and the fog fades out a second after it.
-        string fog = Play.Dump("wait 1.2").Split('\n').First(line => line.Contains("Fog/fog_1"));
-        Assert.Contains("alpha 1 ", fog);
     }
 }

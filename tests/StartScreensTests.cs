@@ -93,8 +93,12 @@ public class StartScreensTests
     {
         Play.Boss();
         Assert.Contains("evil", Line(Play.Dump("wait 7.5"), "sounds"));
-        string congrats = Play.Dump("wait 17.5");
-        Assert.Contains("Analytics: RepaintWorld", congrats);
+        // The repaint starts at 12 s; the fog's push takes half a second, and it fades out a second
+        // after that.
+        string repaint = Play.Dump("wait 5.7");
+        Assert.Contains("Analytics: RepaintWorld", repaint);
+        Assert.Contains("alpha 1 ", Line(repaint, "Fog/fog_1"));
+        string congrats = Play.Dump("wait 11.8");
         Assert.Contains("GalleryController/gallery_back 'gallery_back_1' at (0, 0) alpha 1", congrats);
         Assert.Contains("GalleryController/CongratText 'gallery_congratText' at (0, 0) alpha 1", congrats);
         // With every level finished, as a gallery visit before the boss leaves them, the repaint
