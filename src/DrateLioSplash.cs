@@ -30,7 +30,7 @@ public class DrateLioSplash : MonoBehaviour
 		// The 1x1 size is replaced by LoadImage with the decoded image's real size.
 		var texture = new Texture2D(1, 1, TextureFormat.RGBA32, false);
 		texture.LoadImage(a.bytes);
-		SpriteRenderer r = gameObject.AddComponent<SpriteRenderer>() as SpriteRenderer;
+		SpriteRenderer r = gameObject.AddComponent<SpriteRenderer>();
 		Sprite s = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f), 100);
 		s.name = "dratelio_splash";
 		r.sprite = s;

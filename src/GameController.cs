@@ -311,13 +311,13 @@ public class GameController : Singleton<GameController>
 	{
 		_particle = (GameObject)Instantiate(ParticleStars);
 		_particle.AddComponent<DestroyerChild>();
-		_particle.transform.position = (Vector2)Vector2.zero;
+		_particle.transform.position = Vector2.zero;
 		_particle.renderer.sortingLayerName = "EffectStars";
 		
 		
 		_particle2 = (GameObject)Instantiate(ParticleBlured);
 		_particle2.AddComponent<DestroyerChild>();
-		_particle2.transform.position = (Vector2)Vector2.zero;
+		_particle2.transform.position = Vector2.zero;
 		_particle2.renderer.sortingLayerName = "EffectStars";
 		
 		_maxEmissionRate = _particle.GetComponent<ParticleSystem>().emissionRate;

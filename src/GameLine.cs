@@ -18,7 +18,7 @@ public class GameLine
     {
 		Line = new GameObject("CustomLine");
 		Line.layer = LayerMask.NameToLayer("Graph");
-        Line.transform.parent = parent as Transform;
+        Line.transform.parent = parent;
         LineRenderer lRend = Line.AddComponent<LineRenderer>();
 		lRend.sortingLayerName = "GameLine";
 		lRend.material = m;

@@ -147,7 +147,7 @@ public class GameSceneController : StateMachineBehaviourEx, IGridScrollContrtoll
 		_starsParticle1.Play();
 		
 		var particleBlured = (GameObject)Instantiate(ParticleBluredPrefab);
-		particleBlured.transform.position = (Vector2)Vector2.zero;
+		particleBlured.transform.position = Vector2.zero;
 		particleBlured.renderer.sortingLayerName = "EffectStars";
 		_starsParticle2 = particleBlured.GetComponent<ParticleSystem>();
 		_maxEmissionRate2 = _starsParticle2.maxParticles;

@@ -424,8 +424,8 @@ public class GraphView : MonoBehaviour
 
     protected FinalEdgeView CreateFinalEdge(VertexView v1, VertexView v2, VectorLine line)
     {
-        float index1 = (float)v1.VertexInfo.ID;
-        float index2 = (float)v2.VertexInfo.ID;
+        float index1 = v1.VertexInfo.ID;
+        float index2 = v2.VertexInfo.ID;
         
         GameObject obj = new GameObject("Final Edge (" + index1 + ", " + index2 + ")");
         Transform finalEdgeT = obj.transform;

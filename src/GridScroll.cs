@@ -251,7 +251,7 @@ public class GridScroll : MonoBehaviour
         // This is a two-decimal remainder. For example, CanvasWidth 10.01 gives 1001 % 3 = 2, so
         // the first two cells use the rounded-up offset and the rest use the rounded-down one.
         int extraIndex = (int)(CanvasWidth * 100) % CountOfCells;
-        int middle = (int)Mathf.Floor( (float)(CountOfCells / 2) );
+        int middle = (int)Mathf.Floor( CountOfCells / 2 );
 
         for(int index = 0; index < CountOfCells; index++)
         {

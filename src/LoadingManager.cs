@@ -93,7 +93,7 @@ public class LoadingManager : Singleton<LoadingManager>
                 MenuController script = o.gameObject.GetComponent<MenuController>();
                 if (script != null)
                 {
-                    ((MenuController)script).HideMenu(kAnimationDuration, true);
+                    script.HideMenu(kAnimationDuration, true);
                 }
                 else 
                 {

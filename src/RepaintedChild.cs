@@ -93,7 +93,7 @@ public class RepaintedChild : MonoBehaviour
 				_helper = new GameObject("Helper");
 				_helper.SetActive(false);
 				_helper.layer = gameObject.layer;
-				var r = _helper.AddComponent<SpriteRenderer>() as SpriteRenderer;
+				var r = _helper.AddComponent<SpriteRenderer>();
 				r.sprite = LightSprite;
 				r.sortingOrder = GetComponent<SpriteRenderer>().sortingOrder - 1;
 				r.color = new Color(r.color.r, r.color.g, r.color.b, 0);

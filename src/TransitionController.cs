@@ -142,7 +142,7 @@ public class TransitionController : Singleton<TransitionController>
                 // On non-iPhone devices the gallery/about position is an offset of 2.47 units up,
                 // scaled by quality, from the menu position. On iPhone it is a fixed absolute
                 // point instead.
-                Vector2 offsetVector = (Vector2)QualitySetter.ApplyQuality(new Vector3(0.0f, 2.47f, 0.0f));
+                Vector2 offsetVector = QualitySetter.ApplyQuality(new Vector3(0.0f, 2.47f, 0.0f));
                 this.LogoGalleryPosition = this.LogoPosition + new Vector3(offsetVector.x, offsetVector.y, 0.0f);
             }
             else
@@ -243,7 +243,7 @@ public class TransitionController : Singleton<TransitionController>
         }
 		else if (_prevScene == SceneName.Game)
         {
-            GameController gameController = GameObject.FindObjectOfType<GameController>() as GameController;
+            GameController gameController = GameObject.FindObjectOfType<GameController>();
             if ((gameController != null) && gameController.enabled)  
             {
                 gameController.OnTransitionFromGameSceneStarted();
@@ -257,17 +257,17 @@ public class TransitionController : Singleton<TransitionController>
             // About, Gallery and MonsterShow controllers are assumed present when their scene was
             // current. A missing one throws here and the coroutine stops with touch still
             // disabled.
-            AboutController aboutController = GameObject.FindObjectOfType<AboutController>() as AboutController;
+            AboutController aboutController = GameObject.FindObjectOfType<AboutController>();
             aboutController.OnTransitionFromAboutSceneStarted();
         }
         else if (_prevScene == SceneName.Gallery)
         {
-            GalleryController galleryController = GameObject.FindObjectOfType<GalleryController>() as GalleryController;
+            GalleryController galleryController = GameObject.FindObjectOfType<GalleryController>();
             galleryController.OnTransitionFromGalleryStarted();
         }
         else if (_prevScene == SceneName.MonsterShow)
         {
-            MonsterShowingController monsterShowController = GameObject.FindObjectOfType<MonsterShowingController>() as MonsterShowingController;
+            MonsterShowingController monsterShowController = GameObject.FindObjectOfType<MonsterShowingController>();
             monsterShowController.OnTransitionFromMonsterShowSceneStarted(true);
         }
         return 0.0f;
