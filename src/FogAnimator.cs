@@ -225,7 +225,7 @@ public class FogAnimator : MonoBehaviour
         HOTween.Kill(_transform);
         // Incremental loops add CanvasWidth again each cycle so the root keeps drifting; children
         // are wrapped by CheckPositions.
-        var sequence = HOTween.To(
+        HOTween.To(
             _transform, duration,
             new TweenParms()
                 .Prop("localPosition", new Vector3(Mathf.Sign(MoveSpeed) * CanvasWidth, 0f, 0f), true)
@@ -243,7 +243,7 @@ public class FogAnimator : MonoBehaviour
         float finalPos = QualitySetter.ApplyQuality(0.5f);
         // Divides by the speed's size, as the idle loop leaves MoveSpeed negative.
         float finalCongratDuration = finalPos / Mathf.Abs(MoveSpeed);
-        var sequence = HOTween.To(_transform, finalCongratDuration,
+        HOTween.To(_transform, finalCongratDuration,
                                   new TweenParms()
                                       .Prop("localPosition", new Vector3(_isMoveLeft ? -finalPos : finalPos, 0f, 0f), true)
                                       .OnUpdate(CheckPositions)
@@ -264,7 +264,7 @@ public class FogAnimator : MonoBehaviour
     public void RemoveClouds()
     {
         float duration = Duration();
-        var sequence = HOTween.To(
+        HOTween.To(
             _transform, duration,
             new TweenParms()
                 .Prop("localPosition", new Vector3(Mathf.Sign(MoveSpeed) * CanvasWidth, 0f, 0f), true)

@@ -123,8 +123,7 @@ public class FramesAnimation : MonoBehaviour
                     ContentSize.y = sprite.bounds.size.y;
                 }
 
-                var _frame = new Frame(sprite, frame, gameObject.transform);
-                _frames.Add(_frame);
+                _frames.Add(new Frame(sprite, frame, gameObject.transform));
             }    
         }
     }

@@ -217,8 +217,7 @@ public class GameLevelsParser : MonoBehaviour
 
 	public int GraphId(int levelID)
 	{		
-		int graphID = (int)_jsonData["id"].n;
-		return graphID;
+		return (int)_jsonData["id"].n;
 	}
 
 	public void SaveNewPositions(List<VertexInfo> newVertices, int levelID)

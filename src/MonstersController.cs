@@ -113,12 +113,10 @@ public class MonstersController : MonoBehaviour
         // rather than the level ID.
         var monsterID = MonstersLevelsInfo.GameMonsterID(CurrentLevelID);
 
-        var index = monsterID;
-
-        Debug.Log("CurrentMonsterIndex = " + index);
+        Debug.Log("CurrentMonsterIndex = " + monsterID);
 
         // The atlas must be loaded before the prefab is created so the monster's sprites resolve.
-        Singleton<TPSpritePool>.Instance.LoadAtlas("monsters/m" + index + "_info", Vector2.zero, true);
+        Singleton<TPSpritePool>.Instance.LoadAtlas("monsters/m" + monsterID + "_info", Vector2.zero, true);
 
         GameObject _monsterObject = (GameObject)Instantiate(MonsterPrefab);
         _monster = _monsterObject.GetComponent<GameMonster>();

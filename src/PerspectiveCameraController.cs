@@ -159,9 +159,7 @@ public class PerspectiveCameraController : MonoBehaviour
 			// Depth at which a frustum of this field of view shows the main camera's orthographic
 			// half-height; for size 5 and 60 degrees, z = 5 / tan(30) ≈ 8.66.
 			var z = Camera.main.orthographicSize / Mathf.Tan(_currentFieldOfView * Mathf.Deg2Rad / 2);
-			Vector3 pos = Vector3.zero;
-			pos = child.StartPosition + _movingVector * (-DistanceBetweenStops * index) + new Vector3(0, 0, z);
-			o.transform.position = pos;
+			o.transform.position = child.StartPosition + _movingVector * (-DistanceBetweenStops * index) + new Vector3(0, 0, z);
 		}
 	}
 	

@@ -212,9 +212,7 @@ public class SplashController : MonoBehaviour
 			ShowMenuItems();
 		};
 
-        var sprite = Singleton<TPSpritePool>.Instance["splash_blackCircle.png"];
-        
-        _blackHoleController.CircleRenderer.sprite = sprite;
+        _blackHoleController.CircleRenderer.sprite = Singleton<TPSpritePool>.Instance["splash_blackCircle.png"];
         _blackHoleController.ShadowRenderer.sprite = Singleton<TPSpritePool>.Instance["splash_blackCircleShadow.png"];
 	}
 
