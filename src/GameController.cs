@@ -55,8 +55,6 @@ public class GameController : Singleton<GameController>
 	public GameObject			DropDownMenuObject;
 
 	private List<int> 			graphIDs;
-	
-	private static System.EventHandler eu;
 
 	private enum States
 	{
