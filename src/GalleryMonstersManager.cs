@@ -116,7 +116,7 @@ public class GalleryMonstersManager : MonoBehaviour
 
 		// Quality level 2 gets its own children's layout. The adult flag is checked after this, so
 		// it overrides it.
-		if (QualitySetter.CurrentQualityLevel == 2)
+		if (QualitySetter.CurrentQualityLevel == QualitySetter.QualityLevelIphone5)
 		{
 			filePath 							=	"galleryMonsters_children_iPhone5.json";
 		}
