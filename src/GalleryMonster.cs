@@ -38,12 +38,12 @@ public class GalleryMonster : MonoBehaviour {
 	}
 	private Animator _animator;
 	#endregion
-	public PerspectiveCameraController CameraNumber {
+	public PerspectiveCameraController CameraController {
 		get {
-			return _cameraNumber;
+			return _cameraController;
 		}
 		set {
-			_cameraNumber = value;
+			_cameraController = value;
 
 			// Each assignment adds another CameraChild component. The layer is copied down the
 			// whole hierarchy so the camera renders every child.
@@ -51,12 +51,12 @@ public class GalleryMonster : MonoBehaviour {
 			cameraChild.StartPosition = transform.position;
 			cameraChild.IndexOfCurrentStop = 3;
 
-			SetCameraPropertiesRecursively(gameObject, _cameraNumber);
+			SetCameraPropertiesRecursively(gameObject, _cameraController);
 
-			_cameraNumber.AddToObjectsToDraw(gameObject);
+			_cameraController.AddToObjectsToDraw(gameObject);
 		}
 	}
-	private PerspectiveCameraController _cameraNumber;
+	private PerspectiveCameraController _cameraController;
 
 	public int ID {
 		get {
@@ -70,8 +70,8 @@ public class GalleryMonster : MonoBehaviour {
 	/// object.
 	/// </summary>
 	private void OnDestroy() {
-		if (CameraNumber != null) {
-			CameraNumber.RemoveFromObjectsToDraw(gameObject);
+		if (CameraController != null) {
+			CameraController.RemoveFromObjectsToDraw(gameObject);
 		}
 	}
 	

@@ -258,37 +258,37 @@ public class GalleryMonstersManager : MonoBehaviour
 				
 				// Higher layer numbers get lower-numbered cameras: layer 1 uses Camera6 (camera
 				// 15) and layer 6 uses Camera1 (camera 4). Any other layer number leaves
-				// CameraNumber unset.
+				// CameraController unset.
 				switch (layerNumber)
 				{
 				case 1 :
 				{
-					monster.CameraNumber           		= Camera6;
+					monster.CameraController       		= Camera6;
 					break;
 				}
 				case 2 :
 				{
-					monster.CameraNumber                = Camera5;
+					monster.CameraController            = Camera5;
 					break;
 				}
 				case 3 :
 				{
-					monster.CameraNumber                = Camera4;
+					monster.CameraController            = Camera4;
 					break;
 				}
 				case 4 :
 				{
-					monster.CameraNumber                = Camera3;
+					monster.CameraController            = Camera3;
 					break;
 				}
 				case 5 :
 				{
-					monster.CameraNumber                = Camera2;
+					monster.CameraController            = Camera2;
 					break;
 				}
 				case 6 :
 				{
-					monster.CameraNumber           		= Camera1;
+					monster.CameraController       		= Camera1;
 					break;
 				}
 					
@@ -422,10 +422,10 @@ public class GalleryMonstersManager : MonoBehaviour
 			_dropDownMenu					=	GameObject.FindGameObjectWithTag("Drop Down Menu").GetComponent<DropDownMenu>();;
 		}
 
-		Bounds bo					=	_dropDownMenu.MenuButtonBounds;
+		Bounds menuButtonBounds					=	_dropDownMenu.MenuButtonBounds;
 
 		// A touch on the drop-down menu, or while it is in use, must not also tap a monster.
-		if (_dropDownMenu.IsInteracting() || bo.Contains(cameraTouchPosition))
+		if (_dropDownMenu.IsInteracting() || menuButtonBounds.Contains(cameraTouchPosition))
 		{
 			return;
 		}
