@@ -142,9 +142,9 @@ public class CustomGraph
     {
         string s = string.Empty;
 
-        foreach (Vertex pair in _vertices.Values)
+        foreach (Vertex vertex in _vertices.Values)
         {
-            s += pair + "\n";
+            s += vertex + "\n";
         }
         s += "\n";
 
@@ -244,9 +244,9 @@ public class CustomGraph
         var e = x2 * x2 - x1 * x1 + y2 * y2 - y1 * y1;
         var f = x3 * x3 - x2 * x2 + y3 * y3 - y2 * y2;
         var divider = (a * d - b * c);
-        var yc = (e * d - f * c) / divider;
-        var xc = (a * f - b * e) / divider;
-        return new Vector2(yc, xc);
+        var xc = (e * d - f * c) / divider;
+        var yc = (a * f - b * e) / divider;
+        return new Vector2(xc, yc);
     }
 
     private Vector2 CenterOfCircle()

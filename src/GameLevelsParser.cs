@@ -71,31 +71,31 @@ public class GameLevelsParser : MonoBehaviour
 			}
 		});
 
-		List<VertexInfo> tmp = new List<VertexInfo>();
+		List<VertexInfo> rotated = new List<VertexInfo>();
 		//rotation
-		Vector2 centr = new Vector2(rightTopPos.x - leftBottomPos.x, rightTopPos.y - leftBottomPos.y);
-		Vector2 newCentr = leftBottomPos + centr/2.0f;
+		Vector2 boxSize = new Vector2(rightTopPos.x - leftBottomPos.x, rightTopPos.y - leftBottomPos.y);
+		Vector2 boxCenter = leftBottomPos + boxSize/2.0f;
 		// Range(0,4) with ints returns 0..3, so the turn is 0, 90, 180 or 270 degrees.
 		float angle = UnityEngine.Random.Range(0,4) * Mathf.Deg2Rad * 90.0f;
 		for(int i = 0; i < vInfo.Count; i++)
 		{
 			// The start angle and the distance are both measured from the box centre, so the
 			// layout turns about its centre.
-			float b_inAngleInRad = Mathf.Atan2(vInfo[i].position.y - newCentr.y, vInfo[i].position.x - newCentr.x) + angle;
-			float distanci_toVertice = Vector2.Distance(newCentr, vInfo[i].position);
-			Vector2 newPos =  newCentr + new Vector2(distanci_toVertice * Mathf.Cos(b_inAngleInRad), distanci_toVertice * Mathf.Sin(b_inAngleInRad));
+			float b_inAngleInRad = Mathf.Atan2(vInfo[i].position.y - boxCenter.y, vInfo[i].position.x - boxCenter.x) + angle;
+			float distanci_toVertice = Vector2.Distance(boxCenter, vInfo[i].position);
+			Vector2 newPos =  boxCenter + new Vector2(distanci_toVertice * Mathf.Cos(b_inAngleInRad), distanci_toVertice * Mathf.Sin(b_inAngleInRad));
 			
 			VertexInfo vI;
 			vI.ID = vInfo[i].ID;
 			vI.position = newPos;
-			tmp.Add(vI);
+			rotated.Add(vI);
 		}
 
 		// Bounds are recomputed because the turn changes the extent, e.g. a 4 by 2 box turned 90
 		// degrees becomes 2 by 4.
 		leftBottomPos = Vector2.zero;
 		rightTopPos = Vector2.zero;
-		tmp.ForEach(delegate(VertexInfo v) {
+		rotated.ForEach(delegate(VertexInfo v) {
 			if(leftBottomPos.x > v.position.x)
 			{
 				leftBottomPos.x = v.position.x;
@@ -116,29 +116,29 @@ public class GameLevelsParser : MonoBehaviour
 
 		if(QualitySetter.Is_iPhone())
 		{
-			Vector2 screenSize = new Vector2(1.0f, 1.0f);
+			Vector2 scale = new Vector2(1.0f, 1.0f);
 			Vector2 possibleScreenSize = new Vector2(Camera.main.orthographicSize * Camera.main.aspect * 1.5f , Camera.main.orthographicSize * 1.3f);
-			List<VertexInfo> tmp_1 = new List<VertexInfo>();
+			List<VertexInfo> scaled = new List<VertexInfo>();
 
-			centr = new Vector2(rightTopPos.x - leftBottomPos.x, rightTopPos.y - leftBottomPos.y);
+			boxSize = new Vector2(rightTopPos.x - leftBottomPos.x, rightTopPos.y - leftBottomPos.y);
 			// Scale is room per layout unit, e.g. 12 wide room over a 6 wide layout gives 2.
-			screenSize = new Vector2( possibleScreenSize.x / centr.x, possibleScreenSize.y / centr.y);
-			if(screenSize.x == 0.0f)screenSize.x = 1;
-			if(screenSize.y == 0.0f)screenSize.y = 1;
+			scale = new Vector2( possibleScreenSize.x / boxSize.x, possibleScreenSize.y / boxSize.y);
+			if(scale.x == 0.0f)scale.x = 1;
+			if(scale.y == 0.0f)scale.y = 1;
 			// The smaller axis scale keeps both axes in view; clamped to 1..2 so a layout is never
 			// shrunk and at most doubled. 0.1 is then added to every y.
-			float k = Mathf.Clamp((screenSize.x < screenSize.y) ? screenSize.x : screenSize.y, 1.0f ,2.0f );
-			for(int i = 0; i < tmp.Count; i++)
+			float k = Mathf.Clamp((scale.x < scale.y) ? scale.x : scale.y, 1.0f ,2.0f );
+			for(int i = 0; i < rotated.Count; i++)
 			{
-				VertexInfo vI_2;
-				vI_2.ID = tmp[i].ID;
-				vI_2.position = new Vector2(tmp[i].position.x * k, tmp[i].position.y * k + 0.1f);
-				tmp_1.Add(vI_2);			
+				VertexInfo vI;
+				vI.ID = rotated[i].ID;
+				vI.position = new Vector2(rotated[i].position.x * k, rotated[i].position.y * k + 0.1f);
+				scaled.Add(vI);			
 			}
-			return tmp_1;
+			return scaled;
 		}
 
-		return tmp;
+		return rotated;
 
 
 	}

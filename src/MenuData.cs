@@ -191,7 +191,7 @@ public class MenuData : Singleton<MenuData>
 		}
 	}
 
-    public void MarkLevelCompletion(int levelID, int CountOfLevels)
+    public void MarkLevelCompletion(int levelID, int countOfLevels)
     {
         if (LevelState(levelID) == MenuElementState.Current)
         {
@@ -199,7 +199,7 @@ public class MenuData : Singleton<MenuData>
         }
         // Only a Disabled next level is unlocked, so replaying an earlier level never demotes a
         // later one. The last level unlocks nothing.
-        if (levelID < CountOfLevels && LevelState(levelID + 1) == MenuElementState.Disabled)
+        if (levelID < countOfLevels && LevelState(levelID + 1) == MenuElementState.Disabled)
         {
             MenuData.Instance.MarkLevel(levelID + 1, MenuElementState.Current);
         }
