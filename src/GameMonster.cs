@@ -191,10 +191,10 @@ public class GameMonster : MonoBehaviour
         _dust2 = (GameObject)Instantiate(Dust2);
     }
 
-    public void Init(int CurrentLevelID)
+    public void Init(int monsterID)
     {    
         _monster 		= gameObject;
-        _monsterType 	= CurrentLevelID;
+        _monsterType 	= monsterID;
          
         string monstersFolder 	= "monsters";
         string fileName 		= Path.Combine(Application.streamingAssetsPath, monstersFolder + "/m" + _monsterType + "_Animation.json");
@@ -220,7 +220,7 @@ public class GameMonster : MonoBehaviour
 
         string jsonString = myW.text;
         var jsonData = new JSONObject(jsonString);
-        // Every read expects a top-level key of "m" followed by the level id. TotalFramesCount and
+        // Every read expects a top-level key of "m" followed by the monster id. TotalFramesCount and
         // RepeatingToEndStartFrameIndex are required, while the mouth fields fall back to 2 and
         // 12.
         _totalFramesCount = (int)jsonData["m" + _monsterType]["TotalFramesCount"].n;
@@ -247,9 +247,9 @@ public class GameMonster : MonoBehaviour
         // Sorting order counts down from the number of frame entries, so the first part in the
         // JSON is drawn on top and the last part gets order 1.
         var sortingOrder = jsonData["m" + _monsterType]["Frames"].Count;
-        foreach (var monsterPartInfo in jsonData["m" + _monsterType]["Frames"].keys)
+        foreach (var partName in jsonData["m" + _monsterType]["Frames"].keys)
         {
-            var part = new GameMonsterPart(monsterPartInfo, jsonData["m" + _monsterType]["Frames"][monsterPartInfo], sortingOrder, _monster.transform);
+            var part = new GameMonsterPart(partName, jsonData["m" + _monsterType]["Frames"][partName], sortingOrder, _monster.transform);
             if (part.IsCycled)
             {
                 _cycledParts.Add(part);
@@ -650,7 +650,7 @@ public class GameMonster : MonoBehaviour
  
     private AudioClip GetMonsterAudioClip()
     {
-        // Maps the level id to a tap sound. Ids not listed here return null, and the audio calls
+        // Maps the monster id to a tap sound. Ids not listed here return null, and the audio calls
         // then receive a null clip.
         if (_monsterType == 6 || _monsterType == 7 || _monsterType == 8 || _monsterType == 14 || _monsterType == 28 || _monsterType == 29)
         {

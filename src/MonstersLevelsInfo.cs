@@ -69,13 +69,13 @@ public class MonstersLevelsInfo
 
     public static int LevelID(int galleryMonsterID)
     {
-        for (int levelID = 0; levelID < 30; levelID++)
+        for (int row = 0; row < 30; row++)
         {
-            int id = (galleryMonsters[levelID, 0] + galleryMonsters[levelID, 1])*
-                     (galleryMonsters[levelID, 0] + galleryMonsters[levelID, 1] + 1)/2 + galleryMonsters[levelID, 1];
+            int id = (galleryMonsters[row, 0] + galleryMonsters[row, 1])*
+                     (galleryMonsters[row, 0] + galleryMonsters[row, 1] + 1)/2 + galleryMonsters[row, 1];
             if (id == galleryMonsterID)
             {
-                return levelID + 1;
+                return row + 1;
             }
         }
         return -1;
@@ -83,19 +83,19 @@ public class MonstersLevelsInfo
 
     public static int GameMonsterIDBasedOnGalleryID(int galleryMonsterID)
     {
-        int levelID = -1;
+        int row = -1;
         for (int i = 0; i < 30; i++)
         {
             int id = (galleryMonsters[i, 0] + galleryMonsters[i, 1])*(galleryMonsters[i, 0] + galleryMonsters[i, 1] + 1)/
                      2 + galleryMonsters[i, 1];
             if (id == galleryMonsterID)
             {
-                levelID = i;
+                row = i;
                 break;
             }
         }
-        // An unknown gallery id leaves levelID at -1, so this index throws.
-        return gameMonsters[levelID];
+        // An unknown gallery id leaves row at -1, so this index throws.
+        return gameMonsters[row];
     }
 
 }
