@@ -141,9 +141,9 @@ public class Frame
         if (_animation[frameNumber.ToString()] != null
             && _animation[frameNumber.ToString()]["visible"] != null)
         {
-            var bValue = _animation[frameNumber.ToString()]["visible"].b;
+            var visible = _animation[frameNumber.ToString()]["visible"].b;
 
-            _renderer.enabled = bValue;
+            _renderer.enabled = visible;
         }  
     }
 
@@ -155,9 +155,9 @@ public class Frame
         if (_animation[frameNumber.ToString()] != null
             && _animation[frameNumber.ToString()]["opacity"] != null)
         {
-            var fValue = _animation[frameNumber.ToString()]["opacity"].n;
+            var opacity = _animation[frameNumber.ToString()]["opacity"].n;
 
-            CurrentOpacity = fValue;
+            CurrentOpacity = opacity;
         } 
     }
 

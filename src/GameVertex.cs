@@ -423,9 +423,9 @@ public class GameVertex   {
 	public void ForceShow() {
 		StopAllAnimations();
 		StopMovingAnimation();
-		var renderer2 = VertexSprite.GetComponent<SpriteRenderer>();
-		Color cl2 = renderer2.material.color;
-		renderer2.material.color = new Color(cl2.r, cl2.g, cl2.b, 1);
+		var dotRenderer = VertexSprite.GetComponent<SpriteRenderer>();
+		Color dotColor = dotRenderer.material.color;
+		dotRenderer.material.color = new Color(dotColor.r, dotColor.g, dotColor.b, 1);
 
 		_numbers.ForEach(n => {
 			var renderer = n.GetComponent<SpriteRenderer>();
@@ -543,15 +543,15 @@ public class GameVertex   {
 		// 20 steps cover half a turn, 9 degrees each; distance is the spiral radius around the
 		// centre.
 		float startAngle = Mathf.Atan2(p.y, p.x); float angleStep = angleAmount / n; float distanceStep = distance / (n - 1);
-		float a = startAngle;
+		float angle = startAngle;
 	
 
 
 		Sequence sequence = new Sequence(new SequenceParms().Id("sequence_RemoveDot" + ID).OnComplete(OnDotRemovingAnimationComplete));
 		for (int i = 0; i < n; i++) {
-			a += angleStep * dir;
+			angle += angleStep * dir;
 			float duration = 0;
-			Vector3 newp = new Vector3(removingCenter.x + distance * Mathf.Cos(a), removingCenter.y + distance * Mathf.Sin(a), 0);
+			Vector3 newp = new Vector3(removingCenter.x + distance * Mathf.Cos(angle), removingCenter.y + distance * Mathf.Sin(angle), 0);
 			// The first step measures from the dot's own position; later steps measure from the
 			// previous spiral point.
 			if (prevP == Vector2.zero) { duration = Vector2.Distance(newp, this.BIG_VERTEX.transform.position); } else { duration = Vector2.Distance(newp, prevP); }

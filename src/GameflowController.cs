@@ -379,13 +379,13 @@ public class GameflowController : MonoBehaviour
         }
     }
 
-    private bool Button(float x0, float y0, float w, float h, float a, float b, string text)
+    private bool Button(float x0, float y0, float w, float h, float pivotX, float pivotY, string text)
     {
         GUIStyle buttonStyle = GUI.skin.GetStyle("button");
         
         buttonStyle.fontSize = Mathf.RoundToInt(ApplyScreenSize(50f));
         
-        return GUI.Button(RelativeRect(new Rect(x0, y0, w, h), new Vector2(a, b)), text, buttonStyle);
+        return GUI.Button(RelativeRect(new Rect(x0, y0, w, h), new Vector2(pivotX, pivotY)), text, buttonStyle);
     }
 
     public void OnPrev()

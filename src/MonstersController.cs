@@ -81,10 +81,10 @@ public class MonstersController : MonoBehaviour
 
 
         // Builds a new style on every OnGUI call, which can run several times per frame.
-        var style1 = new GUIStyle();
-        style1.normal.textColor = Color.black;
-        style1.fontSize = 20;
-        GUI.Label(MathHelpers.UnitsToPixels(new Rect(2.5f, 1f, 1.75f, 2.5f)), "Monster " + CurrentLevelID, style1);
+        var labelStyle = new GUIStyle();
+        labelStyle.normal.textColor = Color.black;
+        labelStyle.fontSize = 20;
+        GUI.Label(MathHelpers.UnitsToPixels(new Rect(2.5f, 1f, 1.75f, 2.5f)), "Monster " + CurrentLevelID, labelStyle);
     }
 
     /// <summary>
