@@ -18,10 +18,10 @@ public class BlackHoleController : MonoBehaviour
 	{
 		// Expects the handler on the first child; without it, Event_Animationended is never
 		// raised.
-		var _blackHoleController = gameObject.transform.GetChild(0).GetComponent<BalckHoleEventsHandler>();
-		if(_blackHoleController != null)
+		var eventsHandler = gameObject.transform.GetChild(0).GetComponent<BalckHoleEventsHandler>();
+		if(eventsHandler != null)
 		{
-			_blackHoleController.Event_AnimationEnded  += (s, e) =>
+			eventsHandler.Event_AnimationEnded  += (s, e) =>
 			{
                 _isBlackHole_AnimationEnded = true;
                 SendEvent();

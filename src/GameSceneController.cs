@@ -104,8 +104,8 @@ public class GameSceneController : StateMachineBehaviourEx, IGridScrollContrtoll
 		// swipe input arrives.
 		Singleton<CurrentLevelNumber>.Instance.countOfLevels = _gameflowController.CountOfLevels;
 		
-		var rune1 = (GameObject)Instantiate(TransitionRunePrefab);
-		_transitionRune = rune1.GetComponent<TransitionRune>();
+		var transitionRuneObject = (GameObject)Instantiate(TransitionRunePrefab);
+		_transitionRune = transitionRuneObject.GetComponent<TransitionRune>();
 		
 		SetupButtons();
 		SetupDroDownMenu();
@@ -452,10 +452,10 @@ public class GameSceneController : StateMachineBehaviourEx, IGridScrollContrtoll
 		
 		if(logo!=null)
 		{
-			var color = logo.GetComponent<SpriteRenderer>();
+			var logoRenderer = logo.GetComponent<SpriteRenderer>();
 			
-			HOTween.To(color, 0.5F, new TweenParms()
-								.Prop("color", new Color(color.color.r, color.color.g, color.color.b, 0.0F))
+			HOTween.To(logoRenderer, 0.5F, new TweenParms()
+								.Prop("color", new Color(logoRenderer.color.r, logoRenderer.color.g, logoRenderer.color.b, 0.0F))
 								.Ease(EaseType.EaseInOutCubic)
 								.Delay(0.5F));
 			yield return new WaitForSeconds(1F);

@@ -46,8 +46,8 @@ public static class MathHelpers
 
     public static Rect UnitsToPixels(Rect units)
     {
-        float pixelsPerUnit = PixelsToUnits(1);
-        return new Rect(units.x / pixelsPerUnit, units.y / pixelsPerUnit, units.width / pixelsPerUnit, units.height / pixelsPerUnit);
+        float unitsPerPixel = PixelsToUnits(1);
+        return new Rect(units.x / unitsPerPixel, units.y / unitsPerPixel, units.width / unitsPerPixel, units.height / unitsPerPixel);
     }
 
     /// <summary>

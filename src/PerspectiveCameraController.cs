@@ -20,7 +20,7 @@ public class PerspectiveCameraController : MonoBehaviour
 	
 	private Vector3 _movingVector;
 	
-	private LayerMask _layerMaskName;
+	private LayerMask _layer;
 	
 	private float _animationDuration = 1.5f;
 	
@@ -66,7 +66,7 @@ public class PerspectiveCameraController : MonoBehaviour
 
 	void Start () 
 	{
-		_layerMaskName = this.gameObject.layer;
+		_layer = this.gameObject.layer;
 		_camera = this.gameObject.GetComponent<Camera>();
 		_isCameraProjectionOrthographic = _camera.orthographic;
 		DistanceBetweenStops = QualitySetter.ApplyQuality(DistanceBetweenStops);
@@ -106,7 +106,7 @@ public class PerspectiveCameraController : MonoBehaviour
 							
 							UpdateObjectPos(parentObject);
 							
-							SetLayerRecursivelyForObject(parentObject, _layerMaskName);
+							SetLayerRecursivelyForObject(parentObject, _layer);
 						}
 					 });
 		}

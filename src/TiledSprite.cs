@@ -130,9 +130,9 @@ public class TiledSprite : MonoBehaviour
         int horisontalCount = (int)(Mathf.Ceil(width / pieceWidth));
         int vertialCount = (int)(Mathf.Ceil(height / pieceHeight));
 
-        GameObject imagesTransform = new GameObject(transform.name + " (image)");
-        imagesTransform.layer = gameObject.layer;
-        Transform imageTransfrom = imagesTransform.transform;
+        GameObject imagesObject = new GameObject(transform.name + " (image)");
+        imagesObject.layer = gameObject.layer;
+        Transform imageTransfrom = imagesObject.transform;
         imageTransfrom.parent = _transform;
         imageTransfrom.localPosition = Vector3.zero;
 
@@ -164,9 +164,9 @@ public class TiledSprite : MonoBehaviour
         float pieceSize = _renderer.sprite.bounds.size.x;
         int count = (int)(Mathf.Ceil(width / pieceSize));
 
-        GameObject imagesTransform = new GameObject(transform.name + " (image)");
-        imagesTransform.layer = gameObject.layer;
-        Transform imageTransfrom = imagesTransform.transform;
+        GameObject imagesObject = new GameObject(transform.name + " (image)");
+        imagesObject.layer = gameObject.layer;
+        Transform imageTransfrom = imagesObject.transform;
         imageTransfrom.parent = _transform;
         imageTransfrom.localPosition = Vector3.zero;
 
@@ -187,9 +187,9 @@ public class TiledSprite : MonoBehaviour
         float pieceSize = _renderer.sprite.bounds.size.y;
         int count = (int)(Mathf.Ceil(height / pieceSize));
 
-        GameObject imagesTransform = new GameObject(transform.name + " (image)");
-        imagesTransform.layer = gameObject.layer;
-        Transform imageTransfrom = imagesTransform.transform;
+        GameObject imagesObject = new GameObject(transform.name + " (image)");
+        imagesObject.layer = gameObject.layer;
+        Transform imageTransfrom = imagesObject.transform;
         imageTransfrom.parent = _transform;
         imageTransfrom.localPosition = Vector3.zero;
 
@@ -207,14 +207,14 @@ public class TiledSprite : MonoBehaviour
 
     private SpriteRenderer CreateObjectWithRenderer(String name, Vector3 position, Transform p)
     {
-        GameObject gameObject = new GameObject(name);
+        GameObject tileObject = new GameObject(name);
         // Copying the layer and sorting values keeps each tile in the source's camera culling and
         // draw order.
-        gameObject.layer = base.gameObject.layer;
-        Transform transform1 = gameObject.transform;
-        transform1.parent = p;
-        transform1.localPosition = position;
-        SpriteRenderer spriteRenderer = gameObject.AddComponent<SpriteRenderer>();
+        tileObject.layer = base.gameObject.layer;
+        Transform tileTransform = tileObject.transform;
+        tileTransform.parent = p;
+        tileTransform.localPosition = position;
+        SpriteRenderer spriteRenderer = tileObject.AddComponent<SpriteRenderer>();
         spriteRenderer.sprite = _renderer.sprite;
         spriteRenderer.sortingLayerID = _renderer.sortingLayerID;
         spriteRenderer.sortingOrder = _renderer.sortingOrder;
