@@ -50,19 +50,19 @@ public class AnimatorSizeChecker : MonoBehaviour
         {
             GameObject child = sourceObject.transform.GetChild(i).gameObject;
 
-            GameObject temp = new GameObject(CorrectName(child.name) + "(copy)");
+            GameObject childCopy = new GameObject(CorrectName(child.name) + "(copy)");
             // localPosition is set before parenting, so it is treated as a world position until
             // AssociatedObject's first update.
-            temp.transform.localPosition = child.transform.localPosition;
-            AssociatedObject childAssociatedObject = temp.AddComponent(typeof(AssociatedObject)) as AssociatedObject;
+            childCopy.transform.localPosition = child.transform.localPosition;
+            AssociatedObject childAssociatedObject = childCopy.AddComponent(typeof(AssociatedObject)) as AssociatedObject;
             childAssociatedObject.Association = child;
-            temp.transform.parent = rootObject.transform;
+            childCopy.transform.parent = rootObject.transform;
             // Copies active state and layer only; components other than those added here are not
             // duplicated.
-            temp.SetActive(child.activeSelf);
-            temp.layer = child.layer;
+            childCopy.SetActive(child.activeSelf);
+            childCopy.layer = child.layer;
 
-            CopyChildrensToNewObject(temp, child);
+            CopyChildrensToNewObject(childCopy, child);
         }
     }
 

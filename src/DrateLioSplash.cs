@@ -26,10 +26,10 @@ public class DrateLioSplash : MonoBehaviour
 	
 	private void LoadSplashImage()
 	{
-		TextAsset a = Resources.Load<TextAsset>("dratelio_splash");
+		TextAsset splashAsset = Resources.Load<TextAsset>("dratelio_splash");
 		// The 1x1 size is replaced by LoadImage with the decoded image's real size.
 		var texture = new Texture2D(1, 1, TextureFormat.RGBA32, false);
-		texture.LoadImage(a.bytes);
+		texture.LoadImage(splashAsset.bytes);
 		SpriteRenderer r = gameObject.AddComponent<SpriteRenderer>();
 		Sprite s = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f), 100);
 		s.name = "dratelio_splash";

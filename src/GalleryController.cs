@@ -286,10 +286,10 @@ public class GalleryController : MonoBehaviour
         c2.a = 0;
         child_sp2.color = c2;
 
-        Quaternion newEuler = _blinks.transform.rotation;
+        Quaternion rotation = _blinks.transform.rotation;
         // The blinks start turned 20 degrees about Z and are tweened to the target rotation over
         // animDur.
-        _blinks.transform.rotation = newEuler * Quaternion.Euler(0, 0, 20);
+        _blinks.transform.rotation = rotation * Quaternion.Euler(0, 0, 20);
 
         float animDur = 2.0f;
         HOTween.To(_blinks.transform,animDur, new TweenParms().Prop("localRotation", new Quaternion(0, 0, 0, 1)).Ease(EaseType.Linear));
@@ -330,9 +330,9 @@ public class GalleryController : MonoBehaviour
         _congratText.transform.parent = transform;
         _congratText.layer = LayerMask.NameToLayer("Controlls");
 
-        Quaternion newEuler = _congratText.transform.rotation;
+        Quaternion rotation = _congratText.transform.rotation;
         // The text is turned 90 degrees about Z.
-        _congratText.transform.rotation = newEuler * Quaternion.Euler(0, 0, 90);
+        _congratText.transform.rotation = rotation * Quaternion.Euler(0, 0, 90);
 
         SpriteRenderer child_sp = _congratText.AddComponent<SpriteRenderer>();
         if (MonsterManager.IsAdultVersion)

@@ -12,7 +12,7 @@ public class GameController : Singleton<GameController>
 	[SerializeField]
 	private States 				_currentState;
 
-	private bool __isGFSubscribed;
+	private bool _isGFSubscribed;
 
 	private GameObject			_particle;
 	private GameObject			_particle2;
@@ -130,19 +130,19 @@ public class GameController : Singleton<GameController>
 	private void SubscribeToGFDelegates()
 	{
 		// The flag stops a double subscription, since both OnEnable and InitGameFlow call this.
-		if(!__isGFSubscribed && GFController != null)
+		if(!_isGFSubscribed && GFController != null)
 		{
 			GFController.OnGraphStateChange += this.OnGraphStateChange;
-			__isGFSubscribed = true;
+			_isGFSubscribed = true;
 		}
 	} 
 	
 	private void UnsubscribeFromGFDelegates()
 	{
-		if(__isGFSubscribed && GFController != null)
+		if(_isGFSubscribed && GFController != null)
 		{
 			GFController.OnGraphStateChange -= this.OnGraphStateChange;
-			__isGFSubscribed = false;
+			_isGFSubscribed = false;
 		}
 	} 
 	

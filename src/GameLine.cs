@@ -151,7 +151,7 @@ public class GameLine
     /// other index sets the end. Running width tweens are stopped first so they do not overwrite
     /// the widths set here.
     /// </summary>
-    public void ForceSetWidth(float procentOfWidth,int indexOfPosition, bool isSplash)
+    public void ForceSetWidth(float alpha,int indexOfPosition, bool isSplash)
     {
         stopWidthAnimation();
 		LineRenderer lRend = Line.GetComponent<LineRenderer>();
@@ -159,11 +159,11 @@ public class GameLine
 		if(indexOfPosition == 0)
 		{
 			Color tempStart = startColor;
-			tempStart.a = procentOfWidth;
+			tempStart.a = alpha;
 			startColor = tempStart;
 		}else{
 			Color tempEnd = endColor;
-			tempEnd.a = procentOfWidth;
+			tempEnd.a = alpha;
 			endColor = tempEnd;
 
 		}

@@ -79,13 +79,13 @@ public class LoadingManager : Singleton<LoadingManager>
         HOTween.To(BackgroundDarkner, kAnimationDuration, new TweenParms().Prop("SpriteColor", c).Ease(EaseType.Linear));
         
         // The count is captured before the loop, and every removal shifts later entries down by
-        // one. Reading at i - length makes up for that, so no child is skipped. Each removal also
+        // one. Reading at i - removedCount makes up for that, so no child is skipped. Each removal also
         // shrinks the list by one, so the last iterations can read past its end.
         int count = ObjectsToHide.Count;
-        int length = 0;
+        int removedCount = 0;
         for (int i = 0; i < count; i++)
         {
-            LoadingManagerChild o = ObjectsToHide[i - length];
+            LoadingManagerChild o = ObjectsToHide[i - removedCount];
             if (o.DestroyMeOnHide) 
             {
                 // Children that carry a MenuController are only told to hide and stay registered.
@@ -101,7 +101,7 @@ public class LoadingManager : Singleton<LoadingManager>
                     // this loop. Its own OnDestroy removal then finds nothing left to remove.
                     RemoveFromObjectsToHide(o);
                     MonoBehaviour.Destroy(o.gameObject);
-                    length++;
+                    removedCount++;
                 }
             }
             else 

@@ -4,7 +4,7 @@ public class MenuSpritesDownloader : MonoBehaviour {
 
 	void Start ()
 	{	
-		string[] array = {
+		string[] spriteNames = {
     "anchor-fill-glow.png", "fox-fill-glow.png", "sun-fill-glow.png", "anchor-fill.png", "fox-fill.png", "sun-fill.png", 
 
 "anchor-glow.png", "fox-glow.png", "sun-glow.png", "anchor.png", "fox.png", "sun.png", "boss.png","menu-element-dot.png",
@@ -20,9 +20,9 @@ public class MenuSpritesDownloader : MonoBehaviour {
 
 };
 		MenuController menuController = this.GetComponent<MenuController>();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < spriteNames.Length; i++)
 		{
-			menuController.Sprites.Add(TPSpritePool.Instance[array[i]]);
+			menuController.Sprites.Add(TPSpritePool.Instance[spriteNames[i]]);
 		}
 		menuController.DotSprite = TPSpritePool.Instance["menu-element-dot.png"];
 		menuController.Initialize();
